@@ -1,0 +1,18 @@
+using System;
+
+namespace ATC4DCS_DCSdataReceiver
+{
+    public class FailedToStartEventArgs : EventArgs
+    {
+        public string Reason
+        {
+            get;
+            set;
+        }
+
+        public FailedToStartEventArgs(string reason)
+        { 
+            this.Reason = reason;
+        }
+    }
+}

@@ -1,0 +1,132 @@
+using ATC4DCS_DIS.Utilities;
+
+namespace ATC4DCS_DIS.DIS7
+{
+    /// <summary>
+    /// A single status byte whose layout depends on PDUType. Types other than the radio and
+    /// intercom ones encode as zero, and decoding them changes no field.
+    /// </summary>
+    public class PDUstatus
+    {
+        public PDUstatus()
+        {
+        }
+
+        public PDUType PDUType { get; set; }
+
+        public TransferredEntityIndicator TransferredEntityIndicator { get; set; }
+
+        public LVCIndicator LVCIndicator { get; set; }
+
+        public CoupledExtensionIndicator CoupledExtensionIndicator { get; set; }
+
+        public RadioAttachedIndicator RadioAttachedIndicator { get; set; }
+
+        public IntercomAttachmentIndicator IntercomAttachmentIndicator { get; set; }
+
+        public IFFSimulationMode IFFSimulationMode { get; set; }
+
+        public void serialize(DISstreamWriter writer)
+        {
+            var statusBits = serializeBits();
+            writer.Write(statusBits);
+        }
+
+        private byte serializeBits()
+        {
+            byte input = 0;
+            PrintByteBits(input);
+            //xxxx xxx1
+            if (PDUType.Equals(PDUType.TransmitterPDU) || PDUType.Equals(PDUType.SignalPDU) || PDUType.Equals(PDUType.ReceiverPDU))
+            {
+
+                // Bit 0 holds the transferred entity indicator, bits 1–2 LVC, bit 3 coupled
+                // extension and bits 4–5 the attached indicator. Values must fit their width (0–1,
+                // 0–3, 0–1, 0–3), because nothing masks them here and a larger value spills into
+                // neighbouring bits. Example: 1, 2, 0, 1 gives 1|4|0|16 = 0x15.
+                input |= (byte)TransferredEntityIndicator;
+                PrintByteBits(input);
+                //xxxx xx1x
+                input |= (byte)((byte)LVCIndicator << 1);
+                PrintByteBits(input);
+                //xxxx 1xxx
+                input |= (byte)((byte)CoupledExtensionIndicator << 3);
+                PrintByteBits(input);
+                //xx11 xxxx
+                input |= (byte)((byte)RadioAttachedIndicator << 4);
+                PrintByteBits(input);
+            }
+            else if (PDUType.Equals(PDUType.IntercomSignalPDU) || PDUType.Equals(PDUType.IntercomControlPDU))
+            {
+                // Intercom types use the same positions, with the intercom attachment indicator in
+                // bits 4–5 in place of the radio one.
+                input |= (byte)TransferredEntityIndicator;
+                input |= (byte)((byte)LVCIndicator << 1);
+                input |= (byte)((byte)CoupledExtensionIndicator << 3);
+                input |= (byte)((byte)IntercomAttachmentIndicator << 4);
+            }
+            return input;
+        }
+
+            /// <summary>
+            /// Masks 1, 6, 8 and 48 select bits 0, 1–2, 3 and 4–5, and bits 6–7 are ignored. For
+            /// example, 0x15 decodes to 1, 2, 0, 1.
+            /// </summary>
+            private void deserializeBits(byte input)
+            {
+                PrintByteBits(input);
+                // Only the attached indicator that matches the type is assigned. The other one
+                // keeps its previous value.
+                if (PDUType.Equals(PDUType.TransmitterPDU) || PDUType.Equals(PDUType.SignalPDU) || PDUType.Equals(PDUType.ReceiverPDU))
+                {
+                    this.TransferredEntityIndicator = (TransferredEntityIndicator)(byte)((1 & input));
+                    this.LVCIndicator = (LVCIndicator)(byte)((6 & input) >> 1);
+                    this.CoupledExtensionIndicator = (CoupledExtensionIndicator)(byte)((8 & input) >> 3);
+                    this.RadioAttachedIndicator = (RadioAttachedIndicator)(byte)((48 & input) >> 4);
+                }
+                else if (PDUType.Equals(PDUType.IntercomSignalPDU) || PDUType.Equals(PDUType.IntercomControlPDU))
+                {
+                    this.TransferredEntityIndicator = (TransferredEntityIndicator)(byte)((1 & input));
+                    this.LVCIndicator = (LVCIndicator)(byte)((6 & input) >> 1);
+                    this.CoupledExtensionIndicator = (CoupledExtensionIndicator)(byte)((8 & input) >> 3);
+                    this.IntercomAttachmentIndicator = (IntercomAttachmentIndicator)(byte)((48 & input) >> 4);
+                }
+            }
+
+            /// <summary>
+            /// Always consumes exactly one byte, whatever the type. PDUType must be set before this
+            /// is called.
+            /// </summary>
+            public void deserialize(DISstreamReader reader)
+        {
+            byte status = reader.ReadByte();
+            deserializeBits(status);
+        }
+
+        public static String PrintByteBits(byte value)
+        {
+            string bitsString = "\n";
+            string bitsValues = "";
+            for (int i = 7; i >= 0; i--)
+            {
+                bitsString += i;
+                var bitValue = ((value >> i) & 1);
+                bitsValues += bitValue;
+            }
+            return bitsString + "\n" + bitsValues;
+        }
+
+        /// <summary>
+        /// Lists both attached indicators, although only one applies to a given type.
+        /// </summary>
+        public override string ToString()
+        {
+            return  ""+
+            "TransferredEntityIndicator: " + TransferredEntityIndicator + "\n" +
+            "LVCIndicator: " + LVCIndicator + "\n" +
+            "CoupledExtensionIndicator: " + CoupledExtensionIndicator + "\n" +
+            "RadioAttachedIndicator: " + RadioAttachedIndicator + "\n" +
+            "IntercomAttachmentIndicator: " + IntercomAttachmentIndicator + "\n";
+        }
+    }
+}
