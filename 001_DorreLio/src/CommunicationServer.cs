@@ -24,8 +24,7 @@ namespace DorreLio
 
         public void Save()
         {
-            // Unlike the configuration, the directory is not created here, so this throws if
-            // DATA_DIRECTORY does not exist.
+            Directory.CreateDirectory(DATA_DIRECTORY);
             File.WriteAllText(DATA_DIRECTORY + FILENAME,
                 JsonSerializer.Serialize(this,
                     new JsonSerializerOptions() { WriteIndented = true, IncludeFields = true }));
@@ -50,9 +49,9 @@ namespace DorreLio
                 }
                 catch (System.Exception)
                 {
-                    ATC4DCS_Common.Logger.getInstance().Log(ATC4DCS_Common.LogType.Warning, "Could not load an existing radio profiles nor save a new configuration with default values");
+                    ATC4DCS_Common.Logger.getInstance().Log(ATC4DCS_Common.LogType.WARNING, "Could not load an existing radio profiles nor save a new configuration with default values");
                 }
-                ATC4DCS_Common.Logger.getInstance().Log(ATC4DCS_Common.LogType.Warning, "Could not load " + DATA_DIRECTORY + FILENAME + ". Created and loaded a new file with default values");
+                ATC4DCS_Common.Logger.getInstance().Log(ATC4DCS_Common.LogType.WARNING, "Could not load " + DATA_DIRECTORY + FILENAME + ". Created and loaded a new file with default values");
             }
             return ret;
 

@@ -57,10 +57,10 @@ namespace DorreLio
                 }
 				catch (System.Exception)
 				{
-                    ATC4DCS_Common.Logger.getInstance().Log(ATC4DCS_Common.LogType.Warning, "Could not load an existing configuration nor save a new configuration with default values");
+                    ATC4DCS_Common.Logger.getInstance().Log(ATC4DCS_Common.LogType.WARNING, "Could not load an existing configuration nor save a new configuration with default values");
                 }
                 // Logged on every fallback, even after the warning above.
-                ATC4DCS_Common.Logger.getInstance().Log(ATC4DCS_Common.LogType.Warning, "Could not load " + DATA_DIRECTORY + CONFIG_FILENAME + ". Created and loaded a new file with default values");
+                ATC4DCS_Common.Logger.getInstance().Log(ATC4DCS_Common.LogType.WARNING, "Could not load " + DATA_DIRECTORY + CONFIG_FILENAME + ". Created and loaded a new file with default values");
             }
             return ret;
         }

@@ -222,7 +222,6 @@ namespace DorreLio
             tbIPAddress.Enabled = false;
             tbIPAddress.Location = new Point(127, 51);
             tbIPAddress.Name = "tbIPAddress";
-            tbIPAddress.PlaceholderText = "192.168.1.2";
             tbIPAddress.Size = new Size(433, 23);
             tbIPAddress.TabIndex = 9;
             // 
@@ -253,7 +252,6 @@ namespace DorreLio
             tbPort.Enabled = false;
             tbPort.Location = new Point(127, 81);
             tbPort.Name = "tbPort";
-            tbPort.PlaceholderText = "60000";
             tbPort.Size = new Size(433, 23);
             tbPort.TabIndex = 4;
             // 
@@ -957,8 +955,6 @@ namespace DorreLio
         private Label lLogLevel;
         private Label lDCSconnection;
         private Label lDCSconnectionStatusValue;
-        private NAudio.Gui.VolumeMeter volumeMeter1;
-        private NAudio.Gui.VolumeSlider volumeSlider1;
         private TabPage bpHelp;
         private LinkLabel llHelpLink;
         private LinkLabel llHelpLinkOffline;

@@ -10,7 +10,6 @@ using ATC4DCS_Common;
 using ATC4DCS_Radio;
 using ATC4DCS_RadioTransmissions;
 using NAudio.Dsp;
-using NAudio.Gui;
 using NAudio.Wave;
 using NAudio.Wave.SampleProviders;
 using ATC4DCS_DIS;
@@ -22,7 +21,7 @@ namespace DorreLio
 {
     public partial class Main : Form
     {
-        private readonly BRAMERO_SKU sku = BRAMERO_SKU.DORRELIO;
+        private readonly BRAMERO_SKU sku = BRAMERO_SKU.DCSradioClient;
 
         private LicenseStructure _license = null!;
         private const string APPLICATION_NAME = "A.R.E.S. DCS Radio";
@@ -210,7 +209,7 @@ namespace DorreLio
                 // saved. It then passes the SKU check below, and later runs read it as version 2.
                 if (_license.Version == 1)
                 {
-                    _license.SKU = BRAMERO_SKU.DORRELIO;
+                    _license.SKU = BRAMERO_SKU.DCSradioClient;
                     _license.Version = 2;
                     _license.Save();
                 }
@@ -278,7 +277,7 @@ namespace DorreLio
             try
             {
                 // Index 0 is already the designer's selection, so it is skipped.
-                if (_configuration.SelectedTab != 0 && _configuration.SelectedTab <= tcGeneral.TabCount)
+                if (_configuration.SelectedTab != 0 && _configuration.SelectedTab < tcGeneral.TabCount)
                 {
                     tcGeneral.SelectedIndex = _configuration.SelectedTab;
                 }
@@ -377,10 +376,10 @@ namespace DorreLio
             {
                 if (lbLog.InvokeRequired)
                 {
-                    lbLog.Invoke(() =>
+                    lbLog.Invoke(new Action(() =>
                     {
                         lbLog.Items.Add(e.logEntry);
-                    });
+                    }));
                 }
                 else
                 {
@@ -757,6 +756,9 @@ namespace DorreLio
 
         protected override void OnClosing(CancelEventArgs e)
         {
+            // Mono cancels the close when any child fails validation, hidden ones included (an
+            // empty, hidden callsign box); as on .NET, only the active control decides.
+            e.Cancel = !Validate(true);
             // Profiles are written first, then SaveConfiguration copies the current combo and DIS
             // values into the configuration before saving it.
             SaveRadioConfiguration();
@@ -1029,15 +1031,15 @@ namespace DorreLio
             {
                 switch (e.Data.MessageType)
                 {
-                    case DCSexportDataType.DCS_CONNECT_EVENT:
+                    case DCSexportDataType.Control_CONNECT:
                         Logger.getInstance().Log(LogType.ALWAYS, "DCS Connect event");
                         break;
-                    case DCSexportDataType.DCS_CLIENT_CONNECT_EVENT:
+                    case DCSexportDataType.CLIENT_HOOK_CONNECT:
                         Logger.getInstance().Log(LogType.ALWAYS, "DCS Client hook connected");
                         break;
                     // Clearing _DCSradioSettings makes the next radio settings message count as
                     // the first one, so all frequencies and callsigns are applied again.
-                    case DCSexportDataType.DCS_DISCONNECT_EVENT:
+                    case DCSexportDataType.Control_DISCONNECT:
                         Logger.getInstance().Log(LogType.ALWAYS, "DCS disconnect event");
                         SetDCSMissionStatus(false);
                         _userInvokedDisconnect = true;
@@ -1045,7 +1047,7 @@ namespace DorreLio
                         DisconnectTransponder();
                         _DCSradioSettings = null!;
                         break;
-                    case DCSexportDataType.DCS_CLIENT_DISCONNECT_EVENT:
+                    case DCSexportDataType.CLIENT_HOOK_DISCONNECT:
                         Logger.getInstance().Log(LogType.ALWAYS, "DCS Client hook disconnected");
                         SetDCSMissionStatus(false);
                         // Here the radios stay connected. Only the flag and the stored settings
@@ -1053,12 +1055,12 @@ namespace DorreLio
                         _userInvokedDisconnect = true;
                         _DCSradioSettings = null!;
                         break;
-                    case DCSexportDataType.DCS_START_EVENT:
+                    case DCSexportDataType.Control_PLAYERSTART:
                         Logger.getInstance().Log(LogType.ALWAYS, "Player occupied a unit");
                         SetDCSMissionStatus(true);
                         _userInvokedDisconnect = false;
                         break;
-                    case DCSexportDataType.DCS_STOP_EVENT:
+                    case DCSexportDataType.Control_PLAYERSTOP:
                         Logger.getInstance().Log(LogType.ALWAYS, "Player stopped");
                         _userInvokedDisconnect = true;
                         DisconnectRadios();
@@ -1066,27 +1068,27 @@ namespace DorreLio
                         SetDCSMissionStatus(false);
                         _DCSradioSettings = null!;
                         break;
-                    case DCSexportDataType.DCS_TEXTMESSAGE:
+                    case DCSexportDataType.TextMessage:
                         DCSdataExportTextMessage dcsTest = new(); 
                         dcsTest.deserialize(e.Data.Payload);
                         Logger.getInstance().Log(LogType.ALWAYS, "Text message received: " + dcsTest.Message);
                         break;
-                    case DCSexportDataType.DCS_EXPORT_IFF_ModeA:
+                    case DCSexportDataType.IFF_MODE_A:
                         DCSdataExport_IFF_ModeA modeA = new();
                         modeA.deserialize(e.Data.Payload);
                         HandlDCS_IFF_MODE_A(modeA);
                         break;
-                    case DCSexportDataType.DCS_EXPORT_IFF_ModeC:
+                    case DCSexportDataType.IFF_MODE_C:
                         DCSdataExport_IFF_ModeC modeC = new();
                         modeC.deserialize(e.Data.Payload);
                         HandleDCS_IFF_MODE_C(modeC);
                         break;
-                    case DCSexportDataType.DCS_EXPORT_IFF_ModeS:
+                    case DCSexportDataType.IFF_MODE_S:
                         DCSdataExport_IFF_ModeS modeS = new();
                         modeS.deserialize(e.Data.Payload);
                         HandleDCS_IIF_MODE_S(modeS);
                         break;
-                    case DCSexportDataType.DCS_EXPORT_COCKPIT_CONTROLS:
+                    case DCSexportDataType.COCKPIT_CONTROLS:
                         // Every radio control shares the same cockpit controls object. The
                         // type-specific IFF handlers read it too.
                         DCSdataExportCockpitControls cockpitControls = new();
@@ -1097,7 +1099,7 @@ namespace DorreLio
                             rc.CockpitControls = _controls;
                         }
                         break;
-                    case DCSexportDataType.DCS_EXPORT_RADIO_SETTINGS:
+                    case DCSexportDataType.RADIO_SETTINGS:
                         DCSdataExportRadioSettings dcsRadioSettings = new();
                         dcsRadioSettings.deserialize(e.Data.Payload);
                         // The first radio settings message is applied only once an IFF message has
@@ -1131,7 +1133,7 @@ namespace DorreLio
                             _DCSradioSettings = dcsRadioSettings;
                         }
                         break;
-                    case DCSexportDataType.DCS_SLOT_DATA:
+                    case DCSexportDataType.CLIENT_HOOK_SLOT_INFO:
                         DCSdataExportSlotInfo slotInfo = new();
                         slotInfo.deserialize(e.Data.Payload);
                         Logger.getInstance().Log(LogType.ALWAYS, "Player occupied seat: " + slotInfo.Seat);
@@ -1141,7 +1143,7 @@ namespace DorreLio
                             radio.Seat = slotInfo.Seat;
                         }
                         break;
-                    case DCSexportDataType.DCS_NO_LOS_ALLOWED_RADIOS:
+                    case DCSexportDataType.NoLOSCallsigns:
                         DCSdataExportNoLOSCallsigns noLOScallsigns = new();
                         noLOScallsigns.deserialize(e.Data.Payload);
                         foreach (RadioControls radio in flpRadios.Controls)
@@ -1149,7 +1151,7 @@ namespace DorreLio
                             radio.NoLOSCallsigns = noLOScallsigns;
                         }
                         break;
-                    case DCSexportDataType.DCS_ENGINE_RPM_DATA:
+                    case DCSexportDataType.EngineInfo:
                         DCSdataExportEngineInfo engineInfo = new();
                         engineInfo.deserialize(e.Data.Payload);
                         foreach (RadioControls radio in flpRadios.Controls)
@@ -1817,17 +1819,17 @@ namespace DorreLio
             {
                 switch (e.Container.RadioTransmissionType)
                 {
-                    case RadioTransmissionType.PTT_RELEASED:
+                    case RadioTransmissionType.EndTransmision:
                         break;
-                    case RadioTransmissionType.PTT_PRESSED:
+                    case RadioTransmissionType.BeginTransmission:
                         break;
-                    case RadioTransmissionType.IFF_MODE_A:
+                    case RadioTransmissionType.IFF_ModeA:
                         break;
-                    case RadioTransmissionType.IFF_MODE_C:
+                    case RadioTransmissionType.IFF_ModeC:
                         break;
-                    case RadioTransmissionType.IFF_MODE_S:
+                    case RadioTransmissionType.IFF_ModeS:
                         break;
-                    case RadioTransmissionType.RADIO_TRANSMISSION_REJECTED:
+                    case RadioTransmissionType.Rejected:
                         RadioTransmissionRejected rtRejected = new RadioTransmissionRejected();
                         rtRejected.deserialize(e.Container.Payload);
                         Logger.getInstance().Log(LogType.ERROR, "Could not connect all radio's: " + rtRejected.RejectReason);
@@ -1951,11 +1953,11 @@ namespace DorreLio
 
                 if (_configuration.DISenabled)
                 {
-                    rc.RadioNumber = (byte)(_configuration.RadioNumber + flpRadios.Controls.Count - 1);
+                    rc.RadioNumber = (byte)(_configuration.RadioNumber + flpRadios.Controls.Count);
                 }
                 else
                 {
-                    rc.RadioNumber = (byte)(flpRadios.Controls.Count);
+                    rc.RadioNumber = (byte)(flpRadios.Controls.Count + 1);
                 }
 
                 rc.RadioConfiguration = radioConfiguration;
@@ -2489,11 +2491,11 @@ namespace DorreLio
                 string? targetUrl = e.Link!.LinkData as string;
                 if (!string.IsNullOrEmpty(targetUrl))
                 {
-                    Process.Start(new ProcessStartInfo
-                    {
-                        FileName = targetUrl,
-                        UseShellExecute = true
-                    });
+                    // Mono does not hand a shell-executed document to the desktop, so on Unix
+                    // xdg-open is started directly.
+                    Process.Start(Environment.OSVersion.Platform == PlatformID.Unix
+                        ? new ProcessStartInfo("xdg-open", "\"" + targetUrl + "\"")
+                        : new ProcessStartInfo(targetUrl) { UseShellExecute = true });
                 }
             }
             catch (Exception ex)
@@ -2507,14 +2509,14 @@ namespace DorreLio
             try
             {
                 // The manual path is relative to the application folder.
-                string? targetUrl = Path.Combine(Application.StartupPath, e.Link!.LinkData!.ToString()!);
+                string? targetUrl = Path.Combine(Application.StartupPath, e.Link!.LinkData!.ToString()!.Replace('\\', Path.DirectorySeparatorChar));
                 if (!string.IsNullOrEmpty(targetUrl))
                 {
-                    Process.Start(new ProcessStartInfo
-                    {
-                        FileName = targetUrl,
-                        UseShellExecute = true
-                    });
+                    // Mono does not hand a shell-executed document to the desktop, so on Unix
+                    // xdg-open is started directly.
+                    Process.Start(Environment.OSVersion.Platform == PlatformID.Unix
+                        ? new ProcessStartInfo("xdg-open", "\"" + targetUrl + "\"")
+                        : new ProcessStartInfo(targetUrl) { UseShellExecute = true });
                 }
             }
             catch (Exception ex)
@@ -2578,7 +2580,7 @@ namespace DorreLio
                     // without a message.
                     if (openFolderDialog.FileName.EndsWith(".txt") == true)
                     {
-                        string licenseFileDestination = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments) + "\\Seldezo\\" + System.Reflection.Assembly.GetEntryAssembly()!.FullName!.Split(',')[0] + "\\License.txt";
+                        string licenseFileDestination = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments) + "\\Aerosimics\\" + System.Reflection.Assembly.GetEntryAssembly()!.FullName!.Split(',')[0] + "\\license.txt";
                         // An existing licence file is overwritten.
                         System.IO.File.Copy(openFolderDialog.FileName, licenseFileDestination, true);
                         if (CheckAndReportLicense() == true)

@@ -104,10 +104,10 @@ namespace DorreLio
             // Frequencies are in hertz: 305 * 1_000_000 = 305,000,000. The product is an int
             // constant widened to ulong, so a factor above 2147 would overflow int and fail to
             // compile. Balances -1 and 1 are the two ends of the allowed range.
-            RadioConfiguration fM_VHF_FA_18C = new RadioConfiguration() { RadioType = "AN/ARC‑210 RT-1556 (VHF/UHF)", AudioBalance = -1f, TxPower = 10, Type = RadioType.FIXED, DuplexMode = DuplexMode.FULL, Frequency = 305 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.AM };
+            RadioConfiguration fM_VHF_FA_18C = new RadioConfiguration() { RadioType = "AN/ARC‑210 RT-1556 (VHF/UHF)", AudioBalance = -1f, TxPower = 10, Type = RadioType.SimpleRadio, DuplexMode = DuplexMode.FullDuplex, Frequency = 305 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.AmplitudeModulation };
             // This RadioType differs from the one above only in its hyphen character, and that
             // difference is what keeps the two keys distinct.
-            RadioConfiguration aM_VHF_FA_18C = new RadioConfiguration() { RadioType = "AN/ARC-210 RT-1556 (VHF/UHF)", AudioBalance = 1f, TxPower = 10, Type = RadioType.FIXED, DuplexMode = DuplexMode.FULL, Frequency = 120 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.FM };
+            RadioConfiguration aM_VHF_FA_18C = new RadioConfiguration() { RadioType = "AN/ARC-210 RT-1556 (VHF/UHF)", AudioBalance = 1f, TxPower = 10, Type = RadioType.SimpleRadio, DuplexMode = DuplexMode.FullDuplex, Frequency = 120 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.FrequencyModulation };
             RadioProfile fa_18cProfile = new RadioProfile() { Name = "FA_18C" };
 
             fa_18cProfile.RadioConfigurations.Add(fM_VHF_FA_18C.RadioType, fM_VHF_FA_18C);
@@ -123,7 +123,7 @@ namespace DorreLio
             // Marked custom, and so is its one radio. TxPower and ModulationDetail are not set, so
             // the defaults 50 and AM apply.
             RadioProfile profile = new RadioProfile() { Name = "Controller" , IsCustomProfile = true};
-            RadioConfiguration floor = new RadioConfiguration() { RadioType = "Simple Radio", AudioBalance = 0f, Callsign = "Example Tower", IsCustomRadio = true, Type = RadioType.FIXED, DuplexMode = DuplexMode.FULL, Frequency = 100 * 1_000_000 };
+            RadioConfiguration floor = new RadioConfiguration() { RadioType = "Simple Radio", AudioBalance = 0f, Callsign = "Example Tower", IsCustomRadio = true, Type = RadioType.SimpleRadio, DuplexMode = DuplexMode.FullDuplex, Frequency = 100 * 1_000_000 };
             profile.RadioConfigurations.Add(floor.RadioType, floor);
 
             Logger.getInstance().Log(LogType.INFORMATION, "Created profile for " + profile.Name);
@@ -139,23 +139,23 @@ namespace DorreLio
             // The variable is reused for each radio, but every assignment builds a new object, so
             // entries already added are not changed. RadioType is the key and must be unique
             // within the profile.
-            vHF_CH_47Fbl1 = new RadioConfiguration() { RadioType = "AN/ARC‑201D (SINCGARS) 1", AudioBalance = 0f, TxPower = 10, Type = RadioType.FIXED, DuplexMode = DuplexMode.FULL, Frequency = 30 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.FM };
+            vHF_CH_47Fbl1 = new RadioConfiguration() { RadioType = "AN/ARC‑201D (SINCGARS) 1", AudioBalance = 0f, TxPower = 10, Type = RadioType.SimpleRadio, DuplexMode = DuplexMode.FullDuplex, Frequency = 30 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.FrequencyModulation };
             profile.RadioConfigurations.Add(vHF_CH_47Fbl1.RadioType, vHF_CH_47Fbl1);
             
-            vHF_CH_47Fbl1 = new RadioConfiguration() { RadioType = "AN/ARC‑164 (UHF AM)", AudioBalance = 0f, TxPower = 10, Type = RadioType.FIXED, DuplexMode = DuplexMode.FULL, Frequency = 300 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.AM };
+            vHF_CH_47Fbl1 = new RadioConfiguration() { RadioType = "AN/ARC‑164 (UHF AM)", AudioBalance = 0f, TxPower = 10, Type = RadioType.SimpleRadio, DuplexMode = DuplexMode.FullDuplex, Frequency = 300 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.AmplitudeModulation };
             profile.RadioConfigurations.Add(vHF_CH_47Fbl1.RadioType, vHF_CH_47Fbl1);
             
-            vHF_CH_47Fbl1 = new RadioConfiguration() { RadioType = "AN/ARC‑186 (VHF AM/FM)", AudioBalance = 0f, TxPower = 10, Type = RadioType.FIXED, DuplexMode = DuplexMode.FULL, Frequency = 120 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.AM };
+            vHF_CH_47Fbl1 = new RadioConfiguration() { RadioType = "AN/ARC‑186 (VHF AM/FM)", AudioBalance = 0f, TxPower = 10, Type = RadioType.SimpleRadio, DuplexMode = DuplexMode.FullDuplex, Frequency = 120 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.AmplitudeModulation };
             profile.RadioConfigurations.Add(vHF_CH_47Fbl1.RadioType, vHF_CH_47Fbl1);
             
-            vHF_CH_47Fbl1 = new RadioConfiguration() { RadioType = "AN/ARC‑220 (HF)", AudioBalance = 0f, TxPower = 10, Type = RadioType.FIXED, DuplexMode = DuplexMode.FULL, Frequency = 31 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.AM };
+            vHF_CH_47Fbl1 = new RadioConfiguration() { RadioType = "AN/ARC‑220 (HF)", AudioBalance = 0f, TxPower = 10, Type = RadioType.SimpleRadio, DuplexMode = DuplexMode.FullDuplex, Frequency = 31 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.AmplitudeModulation };
             profile.RadioConfigurations.Add(vHF_CH_47Fbl1.RadioType, vHF_CH_47Fbl1);
             
-            vHF_CH_47Fbl1 = new RadioConfiguration() { RadioType = "AN/ARC‑201D (SINCGARS) 2", AudioBalance = 0f, TxPower = 10, Type = RadioType.FIXED, DuplexMode = DuplexMode.FULL, Frequency = 32 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.FM };
+            vHF_CH_47Fbl1 = new RadioConfiguration() { RadioType = "AN/ARC‑201D (SINCGARS) 2", AudioBalance = 0f, TxPower = 10, Type = RadioType.SimpleRadio, DuplexMode = DuplexMode.FullDuplex, Frequency = 32 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.FrequencyModulation };
             profile.RadioConfigurations.Add(vHF_CH_47Fbl1.RadioType, vHF_CH_47Fbl1);
 
             //intercom
-            vHF_CH_47Fbl1 = new RadioConfiguration() { RadioType = "Intercom", AudioBalance = 0f, TxPower = 10, Type = RadioType.INTERCOM, DuplexMode = DuplexMode.INTERCOM, Frequency = 2}; 
+            vHF_CH_47Fbl1 = new RadioConfiguration() { RadioType = "Intercom", AudioBalance = 0f, TxPower = 10, Type = RadioType.Intercom, DuplexMode = DuplexMode.Intercom, Frequency = 2}; 
             profile.RadioConfigurations.Add(vHF_CH_47Fbl1.RadioType, vHF_CH_47Fbl1);
             
      
@@ -168,24 +168,24 @@ namespace DorreLio
         {
             RadioProfile profile = new RadioProfile() { Name = "AH-64D_BLK_II" };
             // Only this profile sets echo, and it sets it on every radio, including the intercom.
-            RadioConfiguration vHF_C_64d = new RadioConfiguration() { RadioType = "AN/ARC‑186 (VHF AM)", AudioBalance = 0f, TxPower = 10, Type = RadioType.FIXED, DuplexMode = DuplexMode.FULL, Frequency = 300 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.AM , echo = true};
+            RadioConfiguration vHF_C_64d = new RadioConfiguration() { RadioType = "AN/ARC‑186 (VHF AM)", AudioBalance = 0f, TxPower = 10, Type = RadioType.SimpleRadio, DuplexMode = DuplexMode.FullDuplex, Frequency = 300 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.AmplitudeModulation , echo = true};
             profile.RadioConfigurations.Add(vHF_C_64d.RadioType, vHF_C_64d);
             
-            vHF_C_64d = new RadioConfiguration() { RadioType = "AN/ARC‑164 (UHF AM)", AudioBalance = 0f, TxPower = 10, Type = RadioType.FIXED, DuplexMode = DuplexMode.FULL, Frequency = 120 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.AM, echo = true };
+            vHF_C_64d = new RadioConfiguration() { RadioType = "AN/ARC‑164 (UHF AM)", AudioBalance = 0f, TxPower = 10, Type = RadioType.SimpleRadio, DuplexMode = DuplexMode.FullDuplex, Frequency = 120 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.AmplitudeModulation, echo = true };
             profile.RadioConfigurations.Add(vHF_C_64d.RadioType, vHF_C_64d);
             
-            vHF_C_64d = new RadioConfiguration() { RadioType = "AN/ARC‑201D (SINCGARS) 1", AudioBalance = 0f, TxPower = 10, Type = RadioType.FIXED, DuplexMode = DuplexMode.FULL, Frequency = 30 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.FM , echo = true };
+            vHF_C_64d = new RadioConfiguration() { RadioType = "AN/ARC‑201D (SINCGARS) 1", AudioBalance = 0f, TxPower = 10, Type = RadioType.SimpleRadio, DuplexMode = DuplexMode.FullDuplex, Frequency = 30 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.FrequencyModulation , echo = true };
             profile.RadioConfigurations.Add(vHF_C_64d.RadioType, vHF_C_64d);
 
-            vHF_C_64d = new RadioConfiguration() { RadioType = "AN/ARC‑201D (SINCGARS) 2", AudioBalance = 0f, TxPower = 10, Type = RadioType.FIXED, DuplexMode = DuplexMode.FULL, Frequency = 31 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.FM, echo = true };
+            vHF_C_64d = new RadioConfiguration() { RadioType = "AN/ARC‑201D (SINCGARS) 2", AudioBalance = 0f, TxPower = 10, Type = RadioType.SimpleRadio, DuplexMode = DuplexMode.FullDuplex, Frequency = 31 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.FrequencyModulation, echo = true };
             profile.RadioConfigurations.Add(vHF_C_64d.RadioType, vHF_C_64d);
 
-            vHF_C_64d = new RadioConfiguration() { RadioType = "AN/ARC‑220 (HF)", AudioBalance = 0f, TxPower = 10, Type = RadioType.FIXED, DuplexMode = DuplexMode.FULL, Frequency = 32 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.AM, echo = true };
+            vHF_C_64d = new RadioConfiguration() { RadioType = "AN/ARC‑220 (HF)", AudioBalance = 0f, TxPower = 10, Type = RadioType.SimpleRadio, DuplexMode = DuplexMode.FullDuplex, Frequency = 32 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.AmplitudeModulation, echo = true };
             profile.RadioConfigurations.Add(vHF_C_64d.RadioType, vHF_C_64d);
 
             // Uses Type and DuplexMode INTERCOM and the same Frequency value, 2, as the CH-47Fbl1
             // intercom.
-            vHF_C_64d = new RadioConfiguration() { RadioType = "Intercom", AudioBalance = 0f, TxPower = 10, Type = RadioType.INTERCOM, DuplexMode = DuplexMode.INTERCOM, Frequency = 2, echo = true };
+            vHF_C_64d = new RadioConfiguration() { RadioType = "Intercom", AudioBalance = 0f, TxPower = 10, Type = RadioType.Intercom, DuplexMode = DuplexMode.Intercom, Frequency = 2, echo = true };
             profile.RadioConfigurations.Add(vHF_C_64d.RadioType, vHF_C_64d);
 
             Logger.getInstance().Log(LogType.INFORMATION, "Created profile for " + profile.Name);
@@ -197,8 +197,8 @@ namespace DorreLio
         {
             // Same frequencies, modulations and balances as the FA_18C profile; only the names and
             // RadioType keys differ.
-            RadioConfiguration uHF_AN_ARC_164 = new RadioConfiguration() { RadioType = "AN/ARC‑164 (UHF)", AudioBalance = -1f, TxPower = 10, Type = RadioType.FIXED, DuplexMode = DuplexMode.FULL, Frequency = 305 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.AM };
-            RadioConfiguration vHF_AN_ARC_186 = new RadioConfiguration() { RadioType = "AN/ARC‑186 (VHF AM/FM)", AudioBalance = 1f, TxPower = 10, Type = RadioType.FIXED, DuplexMode = DuplexMode.FULL, Frequency = 120 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.FM };
+            RadioConfiguration uHF_AN_ARC_164 = new RadioConfiguration() { RadioType = "AN/ARC‑164 (UHF)", AudioBalance = -1f, TxPower = 10, Type = RadioType.SimpleRadio, DuplexMode = DuplexMode.FullDuplex, Frequency = 305 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.AmplitudeModulation };
+            RadioConfiguration vHF_AN_ARC_186 = new RadioConfiguration() { RadioType = "AN/ARC‑186 (VHF AM/FM)", AudioBalance = 1f, TxPower = 10, Type = RadioType.SimpleRadio, DuplexMode = DuplexMode.FullDuplex, Frequency = 120 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.FrequencyModulation };
             RadioProfile f_16C_50Profile = new RadioProfile() { Name = "F-16C_50" };
 
             f_16C_50Profile.RadioConfigurations.Add(uHF_AN_ARC_164.RadioType, uHF_AN_ARC_164);

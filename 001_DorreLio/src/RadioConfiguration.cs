@@ -37,7 +37,7 @@ namespace DorreLio
         public int Altitude { get; set; }
         public string Callsign { get; set; } = "Callsign not set";
         public double TxPower { get; set; } = 50;
-        public DIS7.ModulationDetail ModulationDetail { get; set; } = DIS7.ModulationDetail.AM;
+        public DIS7.ModulationDetail ModulationDetail { get; set; } = DIS7.ModulationDetail.AmplitudeModulation;
         /// <summary>
         /// Both bindings start at -1 until a hat or button is assigned.
         /// </summary>

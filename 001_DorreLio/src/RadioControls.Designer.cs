@@ -197,7 +197,6 @@ namespace DorreLio
             // 
             this.tbAltitude.Location = new System.Drawing.Point(155, 305);
             this.tbAltitude.Name = "tbAltitude";
-            this.tbAltitude.PlaceholderText = "0";
             this.tbAltitude.Size = new System.Drawing.Size(79, 23);
             this.tbAltitude.TabIndex = 22;
             this.tbAltitude.Validating += new System.ComponentModel.CancelEventHandler(this.tbAltitude_Validating);
@@ -206,7 +205,6 @@ namespace DorreLio
             // 
             this.tbLongitude.Location = new System.Drawing.Point(154, 276);
             this.tbLongitude.Name = "tbLongitude";
-            this.tbLongitude.PlaceholderText = "0.0";
             this.tbLongitude.Size = new System.Drawing.Size(79, 23);
             this.tbLongitude.TabIndex = 21;
             this.tbLongitude.Validating += new System.ComponentModel.CancelEventHandler(this.tbLongitude_Validating);
@@ -215,7 +213,6 @@ namespace DorreLio
             // 
             this.tbLatitude.Location = new System.Drawing.Point(154, 247);
             this.tbLatitude.Name = "tbLatitude";
-            this.tbLatitude.PlaceholderText = "0.0";
             this.tbLatitude.Size = new System.Drawing.Size(79, 23);
             this.tbLatitude.TabIndex = 20;
             this.tbLatitude.Validating += new System.ComponentModel.CancelEventHandler(this.tbLatitude_Validating);
@@ -242,7 +239,6 @@ namespace DorreLio
             // 
             this.tbCallsign.Location = new System.Drawing.Point(154, 154);
             this.tbCallsign.Name = "tbCallsign";
-            this.tbCallsign.PlaceholderText = "My Callsign";
             this.tbCallsign.Size = new System.Drawing.Size(120, 23);
             this.tbCallsign.TabIndex = 17;
             this.tbCallsign.Validating += new System.ComponentModel.CancelEventHandler(this.tbCallsign_Validating);
@@ -282,7 +278,6 @@ namespace DorreLio
             // 
             this.tbFrequency.Location = new System.Drawing.Point(155, 99);
             this.tbFrequency.Name = "tbFrequency";
-            this.tbFrequency.PlaceholderText = "000.000";
             this.tbFrequency.Size = new System.Drawing.Size(50, 23);
             this.tbFrequency.TabIndex = 13;
             this.tbFrequency.Text = "000.000";

@@ -1,4 +1,4 @@
-using ATC4DCS_AudioEngine;
+using RadioType = ATC4DCS_Radio.RadioType;
 using ATC4DCS_Common;
 
 using ATC4DCS_DCSdataReceiver;
@@ -649,7 +649,7 @@ namespace DorreLio
                     this.cbRadioType.Items.Add(AddSpacesBeforeCapitals(typeName));
                 }
                 this.cbRadioType.Text = AddSpacesBeforeCapitals(_radioConfiguration.Type.ToString());
-                if (_radioConfiguration.Type.Equals(RadioType.AIRrelay) || _radioConfiguration.Type.Equals(RadioType.INTERCOM))
+                if (_radioConfiguration.Type.Equals(RadioType.AIRrelay) || _radioConfiguration.Type.Equals(RadioType.Intercom))
                 {
                     // AIR relay and INTERCOM radios show a fixed 2 instead of a frequency, and the
                     // box cannot be edited.
@@ -689,7 +689,7 @@ namespace DorreLio
                 {
                     this.tbCallsign.Text = this._radioConfiguration.Callsign;
                 }
-                if (_radioConfiguration.Type == RadioType.AIRrelay || _radioConfiguration.Type == RadioType.INTERCOM)
+                if (_radioConfiguration.Type == RadioType.AIRrelay || _radioConfiguration.Type == RadioType.Intercom)
                 {
                     this.tbFrequency.Enabled = false;
                 }
@@ -952,23 +952,23 @@ namespace DorreLio
                         trans.SignalPDU.TDLType = 0;  //none.
 
                         trans.SignalPDU.Header.ProtocolVersion = 7;
-                        trans.SignalPDU.Header.PduType = PDUType.Signal;
+                        trans.SignalPDU.Header.PduType = PDUType.SignalPDU;
                         trans.SignalPDU.Header.ExerciseID = _configuration.ExerciseID;
                         trans.SignalPDU.Header.ProtocolFamily = ProtocolFamily.RadioCommunicationsFamily;
                         trans.SignalPDU.Header.Timestamp = DisTime.DisAbsoluteTimestamp;
 
-                        trans.SignalPDU.Header.PDUstatus.TransferredEntityIndicator = TransferredEntityIndicator.No;
+                        trans.SignalPDU.Header.PDUstatus.TransferredEntityIndicator = TransferredEntityIndicator.NoDifference;
                         trans.SignalPDU.Header.PDUstatus.LVCIndicator = LVCIndicator.Live;
-                        trans.SignalPDU.Header.PDUstatus.CoupledExtensionIndicator = CoupledExtensionIndicator.NotPresent;
+                        trans.SignalPDU.Header.PDUstatus.CoupledExtensionIndicator = CoupledExtensionIndicator.NotCoupled;
                         // EntityID 0 flags the PDU as a standalone radio; any other value flags it
                         // as attached. The same rule is used for the transmitter PDUs.
                         if (_configuration.EntityID == 0)
                         {
-                            trans.SignalPDU.Header.PDUstatus.RadioAttachedIndicator = RadioAttachedIndicator.StandaloneEvent;
+                            trans.SignalPDU.Header.PDUstatus.RadioAttachedIndicator = RadioAttachedIndicator.Unattached;
                         }
                         else
                         {
-                            trans.SignalPDU.Header.PDUstatus.RadioAttachedIndicator = RadioAttachedIndicator.AttachedEvent;
+                            trans.SignalPDU.Header.PDUstatus.RadioAttachedIndicator = RadioAttachedIndicator.Attached;
                         }
                         trans.SignalPDU.Header.Padding = 0;
 
@@ -1033,18 +1033,18 @@ namespace DorreLio
                 trans.TransmitterPdu.RadioNumber = (UInt16)RadioNumber;
 
                 //Entity Type
-                trans.TransmitterPdu.RadioType.EntityKind = EntityKind.CommunicationsDevice;
-                trans.TransmitterPdu.RadioType.Domain = Domain.AirForce;
+                trans.TransmitterPdu.RadioType.EntityKind = EntityKind.Radio;
+                trans.TransmitterPdu.RadioType.Domain = Domain.Air;
                 trans.TransmitterPdu.RadioType.Country = _configuration.Country;
-                trans.TransmitterPdu.RadioType.Category = Category.CommandControlCommunications_WRT_ARINC_599_DEV_261;
-                trans.TransmitterPdu.RadioType.SubCategory = SubCategory.Digital_ARC_201D;
+                trans.TransmitterPdu.RadioType.Category = Category.VoiceTransmissionReception;
+                trans.TransmitterPdu.RadioType.SubCategory = SubCategory.JETDSARCSet1;
                 trans.TransmitterPdu.RadioType.Specific = 0;
                 trans.TransmitterPdu.RadioType.Extra = 0;
 
                 trans.TransmitterPdu.ModulationType = new ModulationType();
                 trans.TransmitterPdu.ModulationType.MajorModulation = ModulationMajor.AmplitudeAngle; 
                 trans.TransmitterPdu.ModulationType.Detail = 2;
-                trans.TransmitterPdu.ModulationType.RadioSystem = RadioSystem.DIS;
+                trans.TransmitterPdu.ModulationType.RadioSystem = RadioSystem.GenericRadioorSimpleIntercom;
                 trans.TransmitterPdu.ModulationType.RadioSystem = RadioSystem.Other;
 
                 trans.TransmitterPdu.padding1 = 0;
@@ -1058,20 +1058,20 @@ namespace DorreLio
                 trans.TransmitterPdu.TransmitState = TransmitState.Off;
                 trans.TransmitterPdu.Header.ProtocolVersion = 7;
                 trans.TransmitterPdu.Header.ExerciseID = _configuration.ExerciseID;
-                trans.TransmitterPdu.Header.PduType = PDUType.Transmitter;
+                trans.TransmitterPdu.Header.PduType = PDUType.TransmitterPDU;
                 trans.TransmitterPdu.Header.ProtocolFamily = ProtocolFamily.RadioCommunicationsFamily;
                 trans.TransmitterPdu.Header.Timestamp = DisTime.DisAbsoluteTimestamp;
-                trans.TransmitterPdu.Header.PDUstatus.TransferredEntityIndicator = TransferredEntityIndicator.No;
+                trans.TransmitterPdu.Header.PDUstatus.TransferredEntityIndicator = TransferredEntityIndicator.NoDifference;
                 trans.TransmitterPdu.Header.PDUstatus.LVCIndicator = LVCIndicator.Live;
-                trans.TransmitterPdu.Header.PDUstatus.CoupledExtensionIndicator = CoupledExtensionIndicator.NotPresent;
+                trans.TransmitterPdu.Header.PDUstatus.CoupledExtensionIndicator = CoupledExtensionIndicator.NotCoupled;
 
                 if (_configuration.EntityID == 0)
                 {
-                    trans.TransmitterPdu.Header.PDUstatus.RadioAttachedIndicator = RadioAttachedIndicator.StandaloneEvent;
+                    trans.TransmitterPdu.Header.PDUstatus.RadioAttachedIndicator = RadioAttachedIndicator.Unattached;
                 }
                 else
                 {
-                    trans.TransmitterPdu.Header.PDUstatus.RadioAttachedIndicator = RadioAttachedIndicator.AttachedEvent;
+                    trans.TransmitterPdu.Header.PDUstatus.RadioAttachedIndicator = RadioAttachedIndicator.Attached;
                 }
                 trans.TransmitterPdu.Header.Padding = 0;
             }
@@ -1218,7 +1218,7 @@ namespace DorreLio
                             ShowConnectionStatus();
                         };
                         break;
-                    case RadioTransmissionType.EndTransmission:
+                    case RadioTransmissionType.EndTransmision:
                         // The current sender is cleared only once the radio reports no reception,
                         // so another active sender stays on the status line.
                         if (!_radio.IsReceiving)
@@ -1258,7 +1258,7 @@ namespace DorreLio
                     case RadioTransmissionType.ContentText:
                         RadioTransmissionContentText txt = new RadioTransmissionContentText();
                         txt.deserialize(e.Container.Payload);
-                        Logger.getInstance().Log(LogType.INFO, "Received text message: " + txt.Content);
+                        Logger.getInstance().Log(LogType.INFORMATION, "Received text message: " + txt.Content);
                         break;
                     default:
                         Logger.getInstance().Log(LogType.WARNING, "Received transmission of type '" + e.Container.RadioTransmissionType.ToString() + " for which no suitable handling is defined in the radio.");
@@ -1587,10 +1587,10 @@ namespace DorreLio
                 trans.TransmitterPdu.RadioNumber = (UInt16)RadioNumber;
 
                 //DIS EntityType
-                trans.TransmitterPdu.RadioType.EntityKind = EntityKind.CommunicationsDevice;
-                trans.TransmitterPdu.RadioType.Domain = Domain.AirForce;
+                trans.TransmitterPdu.RadioType.EntityKind = EntityKind.Radio;
+                trans.TransmitterPdu.RadioType.Domain = Domain.Air;
                 trans.TransmitterPdu.RadioType.Country = _configuration.Country;
-                trans.TransmitterPdu.RadioType.Category = Category.CommandControlCommunications_WRT_ARINC_599_DEV_261;
+                trans.TransmitterPdu.RadioType.Category = Category.VoiceTransmissionReception;
                 trans.TransmitterPdu.RadioType.SubCategory = SubCategory.Other;
                 trans.TransmitterPdu.RadioType.Specific = 0;
                 trans.TransmitterPdu.RadioType.Extra = 0;
@@ -1600,7 +1600,7 @@ namespace DorreLio
                 trans.TransmitterPdu.ModulationType.SpreadSpectrum = new byte[2];
                 trans.TransmitterPdu.ModulationType.MajorModulation = ModulationMajor.AmplitudeAngle; // default to Amplitude-ngle modulation like ARC-164 UHF (AM)
                 trans.TransmitterPdu.ModulationType.Detail = (UInt16)(2);
-                trans.TransmitterPdu.ModulationType.RadioSystem = RadioSystem.DIS;
+                trans.TransmitterPdu.ModulationType.RadioSystem = RadioSystem.GenericRadioorSimpleIntercom;
 
                 trans.TransmitterPdu.padding1 = 0;
                 trans.TransmitterPdu.NumberOfVariableTransmitterParameterRecords = 0;
@@ -1608,29 +1608,29 @@ namespace DorreLio
                 trans.TransmitterPdu.LengthOfModulationParameters = 0;
                 trans.TransmitterPdu.padding1 = 0;
                 trans.TransmitterPdu.padding2 = new byte[2];
-                trans.TransmitterPdu.AntennaPatternType = AntennaPatternType.OmniDirectional; //spec says Omnidirectional is default
+                trans.TransmitterPdu.AntennaPatternType = AntennaPatternType.Omnidirectional_ToroidalRadiationPattern_; //spec says Omnidirectional is default
                 trans.TransmitterPdu.AntennaPatternLength = 0;
 
                 trans.TransmitterPdu.TransmitFrequencyBandwidth = 10e3f; // default. Rejected signals return negative values.
-                trans.TransmitterPdu.TransmitState = TransmitState.On;
+                trans.TransmitterPdu.TransmitState = TransmitState.OnAndTransmitting;
                 trans.TransmitterPdu.CryptoKey = [0, 0]; // This is an arbitrary value. Despite the cryptosystem being set to None, the receiver rejects the message for security violation if the number is not 4 characters in length
-                trans.TransmitterPdu.CryptoSystem = CryptoSystem.None; // This is an enumerated value and identifies a specific encryption system used. Error correction is done separately.
+                trans.TransmitterPdu.CryptoSystem = CryptoSystem.NoEncryptionDevice; // This is an enumerated value and identifies a specific encryption system used. Error correction is done separately.
                 trans.TransmitterPdu.Header.ProtocolVersion = 7;
                 trans.TransmitterPdu.Header.ExerciseID = _configuration.ExerciseID;
-                trans.TransmitterPdu.Header.PduType = PDUType.Transmitter;
+                trans.TransmitterPdu.Header.PduType = PDUType.TransmitterPDU;
                 trans.TransmitterPdu.Header.ProtocolFamily = ProtocolFamily.RadioCommunicationsFamily;
                 trans.TransmitterPdu.Header.Timestamp = DisTime.DisAbsoluteTimestamp;
 
-                trans.TransmitterPdu.Header.PDUstatus.TransferredEntityIndicator = TransferredEntityIndicator.No;
+                trans.TransmitterPdu.Header.PDUstatus.TransferredEntityIndicator = TransferredEntityIndicator.NoDifference;
                 trans.TransmitterPdu.Header.PDUstatus.LVCIndicator = LVCIndicator.Live;
-                trans.TransmitterPdu.Header.PDUstatus.CoupledExtensionIndicator = CoupledExtensionIndicator.NotPresent;
+                trans.TransmitterPdu.Header.PDUstatus.CoupledExtensionIndicator = CoupledExtensionIndicator.NotCoupled;
                 if (_configuration.EntityID == 0)
                 {
-                    trans.TransmitterPdu.Header.PDUstatus.RadioAttachedIndicator = RadioAttachedIndicator.StandaloneEvent;
+                    trans.TransmitterPdu.Header.PDUstatus.RadioAttachedIndicator = RadioAttachedIndicator.Unattached;
                 }
                 else
                 {
-                    trans.TransmitterPdu.Header.PDUstatus.RadioAttachedIndicator = RadioAttachedIndicator.AttachedEvent;
+                    trans.TransmitterPdu.Header.PDUstatus.RadioAttachedIndicator = RadioAttachedIndicator.Attached;
                 }
                 trans.TransmitterPdu.Header.Padding = 0;
             }
@@ -1646,15 +1646,15 @@ namespace DorreLio
 
             // AIR relay and INTERCOM clear bandwidth, modulation and crypto, and zero the antenna
             // position set just above.
-            if (_radioConfiguration.Type.Equals(RadioType.AIRrelay) || _radioConfiguration.Type.Equals(RadioType.INTERCOM))
+            if (_radioConfiguration.Type.Equals(RadioType.AIRrelay) || _radioConfiguration.Type.Equals(RadioType.Intercom))
             {
                 // override anything if INTERCOM- Reference: SRW ICD
-                trans.TransmitterPdu.AntennaPatternType = AntennaPatternType.OmniDirectional;
+                trans.TransmitterPdu.AntennaPatternType = AntennaPatternType.Omnidirectional_ToroidalRadiationPattern_;
                 trans.TransmitterPdu.TransmitFrequencyBandwidth = 0;
                 trans.TransmitterPdu.ModulationType.MajorModulation = ModulationMajor.Other;//1=AM
                 trans.TransmitterPdu.ModulationType.Detail = (UInt16)(0);//0=default
-                trans.TransmitterPdu.ModulationType.RadioSystem = RadioSystem.DIS;
-                trans.TransmitterPdu.CryptoSystem = CryptoSystem.None;//x01=1.KY-28(not supported 8-1000hex)
+                trans.TransmitterPdu.ModulationType.RadioSystem = RadioSystem.GenericRadioorSimpleIntercom;
+                trans.TransmitterPdu.CryptoSystem = CryptoSystem.NoEncryptionDevice;//x01=1.KY-28(not supported 8-1000hex)
                 trans.TransmitterPdu.CryptoKey = new byte[2];
                 trans.TransmitterPdu.LengthOfModulationParameters = 0;
 
@@ -1673,7 +1673,7 @@ namespace DorreLio
 				{
 					trans.TransmitterPdu.ModulationType.MajorModulation = ModulationMajor.AmplitudeAngle;
 				}
-				else if (_radioConfiguration.ModulationDetail.Equals(ModulationDetail.CVSD_EMBEDDED) || _radioConfiguration.ModulationDetail.Equals(ModulationDetail.PSK)) //"CVSD_EMBEDDED" ModulationDetail
+				else if (_radioConfiguration.ModulationDetail.Equals(ModulationDetail.CVSD_EMBEDDED) || _radioConfiguration.ModulationDetail.Equals(ModulationDetail.PhaseShiftKeying)) //"CVSD_EMBEDDED" ModulationDetail
 																																							 //"PSK" Modulation Detail)
 				{
 					trans.TransmitterPdu.ModulationType.Detail = (UInt16)_radioConfiguration.ModulationDetail;
@@ -1711,14 +1711,14 @@ namespace DorreLio
                     if ((Math.Round(_controls.CockpitData[707], 1) == 0.5 && RadioNumber == 1 && Math.Round(_controls.CockpitData[701], 1) == 1 ||
                         (RadioNumber == 2 && Math.Round(_controls.CockpitData[701], 1) == -1)))
                     {
-                        pdu.CryptoSystem = CryptoSystem.KY28;
+                        pdu.CryptoSystem = CryptoSystem.KY_28;
                         break;
                     }
                     break;
                 case "FA_18C":
                     if (Math.Round(_controls.CockpitData[707], 1) == 0.5 && Math.Round(_controls.CockpitData[447], 1) == 0.100000001490116)
                     {
-                        pdu.CryptoSystem = CryptoSystem.KY28;
+                        pdu.CryptoSystem = CryptoSystem.KY_28;
                         break;
                     }
                     break;
@@ -1731,14 +1731,14 @@ namespace DorreLio
                     {
                         if (_controls.CockpitData[1000 + RadioNumber] == 1)
                         {
-                            pdu.CryptoSystem = CryptoSystem.KY28;
+                            pdu.CryptoSystem = CryptoSystem.KY_28;
                         }
                     }
                     else if (RadioNumber == 5)
                     {
                         if (_controls.CockpitData[1000 + RadioNumber] == 1)
                         {
-                            pdu.CryptoSystem = CryptoSystem.VINSON;
+                            pdu.CryptoSystem = CryptoSystem.KY_58;
                         }
                     }
 
@@ -1915,7 +1915,7 @@ namespace DorreLio
         {
             try
             {
-                if (begin.TransmitterPdu.CryptoSystem == CryptoSystem.None) //Transmission not encrypted
+                if (begin.TransmitterPdu.CryptoSystem == CryptoSystem.NoEncryptionDevice) //Transmission not encrypted
                     return;
 
                 if (_controls == null)
@@ -2071,10 +2071,10 @@ namespace DorreLio
                 switch (format.BitsPerSample)
                 {
                     case 8:
-                        dis.EncodingType = EncodingType.uPCM8;
+                        dis.EncodingType = EncodingType.EIGHT_bitLinearPCM;
                         break;
                     case 16:
-                        dis.EncodingType = EncodingType.uPCM16;
+                        dis.EncodingType = EncodingType.SIXTEEN_bitLinearPCM2sComplement_LittleEndian;
                         break;
                     default:
                         Logger logger = Logger.getInstance();
@@ -2088,7 +2088,7 @@ namespace DorreLio
                 logger.Log(LogType.ERROR, "Cannot convert from audio encoding " + encoding.ToString() + " to a DIS EncodingScheme because the encoding is not supported in DIS7. Selecting a default value");
             }
 
-            dis.EncodingClass = EncodingClass.EncodedAudio;
+            dis.EncodingClass = EncodingClass.Encodedaudio;
 
             return dis;
         }
@@ -2237,7 +2237,7 @@ namespace DorreLio
                 _radioConfiguration.Type = (RadioType)Enum.Parse(typeof(RadioType), cbRadioType.Text.Replace(" ", ""));
 
                 _radioConfiguration.RadioType = cbRadioType.Text;
-                if (_radioConfiguration.Type.Equals(RadioType.AIRrelay) || _radioConfiguration.Type.Equals(RadioType.INTERCOM))
+                if (_radioConfiguration.Type.Equals(RadioType.AIRrelay) || _radioConfiguration.Type.Equals(RadioType.Intercom))
                 {
                     // AIR relay and INTERCOM pin the frequency to 2 Hz and lock the box.
                     this._radioConfiguration.Frequency = 2;

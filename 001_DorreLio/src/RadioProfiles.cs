@@ -22,8 +22,9 @@ namespace DorreLio
         /// </summary>
         public void Save()
         {
-            // IncludeFields is required because RadioProfile.RadioConfigurations is a field. The
-            // directory must already exist, since WriteAllText does not create it.
+            // IncludeFields is required because RadioProfile.RadioConfigurations is a field.
+            // WriteAllText does not create the directory, so it is created first.
+            Directory.CreateDirectory(RadioProfiles.DATA_DIRECTORY);
             File.WriteAllText(RadioProfiles.DATA_DIRECTORY + RadioProfiles.PROFILES_FILENAME, JsonSerializer.Serialize(this, new JsonSerializerOptions() { WriteIndented = true, IncludeFields = true }));
         }
 
@@ -55,9 +56,9 @@ namespace DorreLio
                 }
                 catch (Exception ex2)
                 {
-                    Logger.getInstance().Log(LogType.INFO, "Could not load an existing radio profiles nor save a new configuration with default values");
+                    Logger.getInstance().Log(LogType.INFORMATION, "Could not load an existing radio profiles nor save a new configuration with default values");
                 }
-                Logger.getInstance().Log(LogType.INFO, "Could not load " + RadioProfiles.DATA_DIRECTORY + "\\RadioProfiles.cfg. Created and loaded a new file with default values");
+                Logger.getInstance().Log(LogType.INFORMATION, "Could not load " + RadioProfiles.DATA_DIRECTORY + "\\RadioProfiles.cfg. Created and loaded a new file with default values");
             }
             return profiles;
         }

@@ -3,6 +3,7 @@ using ATC4DCS_DCSdataReceiver;
 using ATC4DCS_DIS.DIS7;
 using ATC4DCS_GeoTools;
 using ATC4DCS_Radio;
+using RadioType = ATC4DCS_Radio.RadioType;
 using ATC4DCS_RadioTransmissions;
 using NAudio.Codecs;
 using NAudio.Wave;
@@ -273,7 +274,7 @@ namespace DorreLio
             // Only µ-law is decoded; every other case queues the payload bytes as received.
             switch (voice.EncodingScheme.EncodingType)
 			{
-                case EncodingType.G711_ULAW_8K:
+                case EncodingType.EIGHT_bitmu_law_ITU_TG:
 
                     // Decodes the G.711 µ-Law Codec received buffer, converts it to PCM-16 
                     // This method was produced due to the fact, that using codec compressed samples and ensuring WaveFormat to corresponding PCM16 bits perfomed poor quality
@@ -283,8 +284,8 @@ namespace DorreLio
 					this._audioFeeder.AddAudio(audio);
 					break;
 
-                case EncodingType.LINEAR_PCM_16R_E:
-				case EncodingType.OPUS:
+                case EncodingType.SIXTEEN_bitLinearPCM2sComplement_BigEndian:
+				case EncodingType.Opus361:
                     if (voice.SignalPDU == null)
                         this._audioFeeder.AddAudio(voice.VoiceData);
                     else
@@ -292,7 +293,7 @@ namespace DorreLio
 
                     break;
 
-				case EncodingType.LINEAR_PCM_16R_I:
+				case EncodingType.SIXTEEN_bitLinearPCM2sComplement_LittleEndian:
                     byte[] d;
                     if (voice.SignalPDU == null)
                         d = voice.VoiceData;
@@ -327,17 +328,17 @@ namespace DorreLio
         {
             // Without cockpit data or an aircraft type, only unencrypted transmissions are heard.
             if (CockpitControls == null)
-                return BeginTransmission.TransmitterPdu.CryptoSystem.Equals(CryptoSystem.NONE);
+                return BeginTransmission.TransmitterPdu.CryptoSystem.Equals(CryptoSystem.NoEncryptionDevice);
             if (this.DCSAircraftType == string.Empty)
-                return BeginTransmission.TransmitterPdu.CryptoSystem.Equals(CryptoSystem.NONE);
+                return BeginTransmission.TransmitterPdu.CryptoSystem.Equals(CryptoSystem.NoEncryptionDevice);
             //enable for F-16C
             if (this.DCSAircraftType == "F-16C_50") { 
                 // F-16C: cockpit value 707 rounding to 0 rejects any encrypted transmission; above
                 // 0, value 701 at 1 or -1 also requires the transmission frequency to match this
                 // stream's. Every other case, including unencrypted, returns true.
-                if (Math.Round(CockpitControls.CockpitData[707],1) == 0 && BeginTransmission.TransmitterPdu.CryptoSystem != CryptoSystem.NONE)
+                if (Math.Round(CockpitControls.CockpitData[707],1) == 0 && BeginTransmission.TransmitterPdu.CryptoSystem != CryptoSystem.NoEncryptionDevice)
                     return false;
-                else if (Math.Round(CockpitControls.CockpitData[707], 1) > 0 && BeginTransmission.TransmitterPdu.CryptoSystem != CryptoSystem.NONE)
+                else if (Math.Round(CockpitControls.CockpitData[707], 1) > 0 && BeginTransmission.TransmitterPdu.CryptoSystem != CryptoSystem.NoEncryptionDevice)
                 {
                     if (Math.Round(CockpitControls.CockpitData[701], 1) == 1 && BeginTransmission.Frequency != Frequency)
                         return false;
@@ -347,7 +348,7 @@ namespace DorreLio
                 return true;
             }
             // Other aircraft types hear only unencrypted transmissions.
-            return BeginTransmission.TransmitterPdu.CryptoSystem == CryptoSystem.NONE;
+            return BeginTransmission.TransmitterPdu.CryptoSystem == CryptoSystem.NoEncryptionDevice;
         }
 
         //converts G.711 µ-Law samples to little-endian PCM 16-bit samples
@@ -393,7 +394,7 @@ namespace DorreLio
                 return true;
             if (begin.TransmitterPdu.AntennaLocation.x == 0 & begin.TransmitterPdu.AntennaLocation.y == 0 & begin.TransmitterPdu.AntennaLocation.z == 0)
                 return true;
-            this._propagationMultiplier = GeoTools.AudioVolumeFactor_ECEF(begin.TransmitterPdu.AntennaLocation.x, begin.TransmitterPdu.AntennaLocation.y, begin.TransmitterPdu.AntennaLocation.z / 0.3f, AntennaLocation.x, AntennaLocation.y, AntennaLocation.z / 0.3f, this._frequency, begin.TransmitterPdu.Power);
+            this._propagationMultiplier = GeoTools.AudioVolumeFactor_ECEF(begin.TransmitterPdu.AntennaLocation.x, begin.TransmitterPdu.AntennaLocation.y, begin.TransmitterPdu.AntennaLocation.z, AntennaLocation.x, AntennaLocation.y, AntennaLocation.z, this._frequency, begin.TransmitterPdu.Power);
             SetVolume();
 
 			// A multiplier at or below 0.1 mutes the transmission: HandleContentVoice returns
@@ -426,7 +427,7 @@ namespace DorreLio
 				return true;
             if (voice.AntennaLocation.x == 0 & voice.AntennaLocation.y == 0 & voice.AntennaLocation.z == 0)
                 return true;
-            this._propagationMultiplier = GeoTools.AudioVolumeFactor_ECEF(voice.AntennaLocation.x, voice.AntennaLocation.y, voice.AntennaLocation.z / 0.3f, AntennaLocation.x, AntennaLocation.y, AntennaLocation.z / 0.3f, this._frequency, voice.Power);
+            this._propagationMultiplier = GeoTools.AudioVolumeFactor_ECEF(voice.AntennaLocation.x, voice.AntennaLocation.y, voice.AntennaLocation.z, AntennaLocation.x, AntennaLocation.y, AntennaLocation.z, this._frequency, voice.Power);
             SetVolume();
 
 			if (this._propagationMultiplier <= 0.1f)

@@ -2,13 +2,15 @@ namespace ATC4DCS_Common
 {
     /// <summary>
     /// Order matters: Logger passes an entry when its type is at or before the current level, so
-    /// ERROR always passes and DEBUG passes only at DEBUG.
+    /// ALWAYS and ERROR always pass and DEBUG passes only at DEBUG. The numbers are stored in
+    /// LoggerConfiguration.cfg, so ALWAYS sits before ERROR as -1.
     /// </summary>
     public enum LogType
     {
+        ALWAYS = -1,
         ERROR,
         WARNING,
-        INFO,
+        INFORMATION,
         INFO_DETAILED,
         DEBUG
     }

@@ -12,7 +12,7 @@ namespace ATC4DCS_Common
         /// <summary>
         /// Level and writer are static, so every caller shares one level and one log file.
         /// </summary>
-        private static LogType _logLevel = LogType.INFO;
+        private static LogType _logLevel = LogType.INFORMATION;
         private static LoggerConfiguration _config;
         private static readonly object _lock = new object();
 

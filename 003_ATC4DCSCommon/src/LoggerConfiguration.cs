@@ -31,7 +31,7 @@ namespace ATC4DCS_Common
             }
         }
 
-        private LogType _logLevel = LogType.INFO;
+        private LogType _logLevel = LogType.INFORMATION;
 
         /// <summary>
         /// Static, so System.Text.Json still reads and writes it through the instance property, but

@@ -3,7 +3,6 @@ using ATC4DCS_RadioTransmissions;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Net.Sockets;
-using System.Reflection.Metadata;
 using System.Runtime.CompilerServices;
 
 namespace ATC4DCS_DCSdataReceiver

@@ -92,7 +92,7 @@ namespace ATC4DCS_DCSdataReceiver
 			}
 			catch (Exception error)
 			{
-				Logger.getInstance().Log(LogType.Warning, "Could not process the provided callsigns: '" + callsigns + "': " + error.Message);
+				Logger.getInstance().Log(LogType.WARNING, "Could not process the provided callsigns: '" + callsigns + "': " + error.Message);
 			}
 		}
 

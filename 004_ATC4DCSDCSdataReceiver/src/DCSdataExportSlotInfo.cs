@@ -69,7 +69,7 @@ namespace ATC4DCS_DCSdataReceiver
 			}
 			catch (Exception error)
 			{
-				Logger.getInstance().Log(LogType.Warning, "Could not process DCS slot with value '" + _slot + "': " + error.Message);
+				Logger.getInstance().Log(LogType.WARNING, "Could not process DCS slot with value '" + _slot + "': " + error.Message);
 			}
 		}
 

@@ -107,13 +107,13 @@ namespace ATC4DCS_DCSdataReceiver
                         // An unknown map keeps the time as given, so it is treated as if it were
                         // already UTC.
                         default:
-                            Logger.getInstance().Log(LogType.Warning, "Map '" + _map + "' is unknown. The mission time is not converted from local to UTC.");
+                            Logger.getInstance().Log(LogType.WARNING, "Map '" + _map + "' is unknown. The mission time is not converted from local to UTC.");
                             break;
                     }
                 }
                 catch (Exception error)
                 {
-                    Logger.getInstance().Log(LogType.Error, "Error setting date/time from value " + value + ": " + error.Message);
+                    Logger.getInstance().Log(LogType.ERROR, "Error setting date/time from value " + value + ": " + error.Message);
                 }
             }
         }

@@ -2,7 +2,7 @@ namespace ATC4DCS_DCSdataReceiver
 {
     using System;
 
-    public class DCSdataReceivedEventArgs : EventArgs
+    public partial class DCSdataReceivedEventArgs : EventArgs
     {
         public DCSdataExport DCSdataSent
         {
@@ -15,42 +15,58 @@ namespace ATC4DCS_DCSdataReceiver
             this.DCSdataSent = dcsDataSent;
         }
 
-        public DCSdataReceivedEventArgs(DCSexportDataContainer container)
+        /// <summary>
+        /// Fills DCSdataSent for the message types decoded here; any other type leaves it null, so the
+        /// container still reaches the handlers through Data.
+        /// </summary>
+        private void Decode(DCSexportDataContainer container)
         {
             switch(container.MessageType)
             { 
                 case DCSexportDataType.Control_CONNECT:
-                    this.DCSdataSent = new DCSexportDataControl(container);
+                    this.DCSdataSent = new DCSdataExport();
+                    this.DCSdataSent.deserialize(container.Payload);
                     break;
                 case DCSexportDataType.Control_DISCONNECT:
-                    this.DCSdataSent = new DCSexportDataControl(container);
+                    this.DCSdataSent = new DCSdataExport();
+                    this.DCSdataSent.deserialize(container.Payload);
                     break;
                 case DCSexportDataType.Control_PLAYERSTART:
-                    this.DCSdataSent = new DCSexportDataControl(container);
+                    this.DCSdataSent = new DCSdataExport();
+                    this.DCSdataSent.deserialize(container.Payload);
                     break;
                 case DCSexportDataType.Control_PLAYERSTOP:
-                    this.DCSdataSent = new DCSexportDataControl(container);
+                    this.DCSdataSent = new DCSdataExport();
+                    this.DCSdataSent.deserialize(container.Payload);
                     break;
 
                 case DCSexportDataType.TextMessage:
                     
-                    this.DCSdataSent = new DCSexportDataText(container);
+                    DCSdataExportTextMessage text = new();
+                    text.deserialize(container.Payload);
+                    this.DCSdataSent = text;
                     break;
                 case DCSexportDataType.IFF_MODE_S:
                     
-                    this.DCSdataSent = new DCSexportDataIFF_Mode_S(container);
+                    DCSdataExport_IFF_ModeS modeS = new();
+                    modeS.deserialize(container.Payload);
+                    this.DCSdataSent = modeS;
                     break;
                 case DCSexportDataType.COCKPIT_CONTROLS:
                     
-                    this.DCSdataSent = new DCSexportDataCockpitControls(container);
+                    DCSdataExportCockpitControls controls = new();
+                    controls.deserialize(container.Payload);
+                    this.DCSdataSent = controls;
                     break;
                 case DCSexportDataType.RADIO_SETTINGS:
                     
-                    this.DCSdataSent = new DCSexportDataRadioSettings(container);
+                    DCSdataExportRadioSettings radioSettings = new();
+                    radioSettings.deserialize(container.Payload);
+                    this.DCSdataSent = radioSettings;
                     break;
 
                 default:
-                    throw new NotImplementedException("Could not find a specific implementation for deserializing a ");
+                    break;
             }
         }
     }

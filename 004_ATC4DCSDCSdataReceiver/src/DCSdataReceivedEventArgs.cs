@@ -5,13 +5,14 @@ namespace ATC4DCS_DCSdataReceiver
 	/// <summary>
 	/// Carries a received data container to event handlers.
 	/// </summary>
-	public class DCSdataReceivedEventArgs : EventArgs
+	public partial class DCSdataReceivedEventArgs : EventArgs
 	{
 		private DCSexportDataContainer _data;
 
 		public DCSdataReceivedEventArgs(DCSexportDataContainer message) : base()
 		{
 			this._data = message;
+			Decode(message);
 		}
 
 		public DCSexportDataContainer Data

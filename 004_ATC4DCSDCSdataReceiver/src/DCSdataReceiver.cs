@@ -10,7 +10,7 @@ namespace ATC4DCS_DCSdataReceiver
 
     using ATC4DCS_RadioTransmissions;
     using ATC4DCS_Common;
-    using static ATC4DCS_RadioTransmissions.RadioFrequency;
+    using static ATC4DCS_RadioTransmissions.ReservedRadioFrequencies;
 
     using System.IO;
 
@@ -106,7 +106,7 @@ namespace ATC4DCS_DCSdataReceiver
         {
             try
             {
-                Logger.getInstance().Log(LogType.INFO, "Starting DCS data receiver ...");
+                Logger.getInstance().Log(LogType.INFORMATION, "Starting DCS data receiver ...");
 
                 try
                 {
@@ -125,16 +125,16 @@ namespace ATC4DCS_DCSdataReceiver
 
                 
 
-                Logger.getInstance().Log(LogType.INFO, string.Format("DCS data receiver is listening on IP Address: {0}:{1}", _serverIP.ToString(), _serverPort.ToString()));
+                Logger.getInstance().Log(LogType.INFORMATION, string.Format("DCS data receiver is listening on IP Address: {0}:{1}", _serverIP.ToString(), _serverPort.ToString()));
 
                 IPEndPoint localEndpoint = new IPEndPoint(_serverIP, _serverPort);
 
                 // Prepare the listener socket
                 _listener = new Socket(localEndpoint.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
                 _listener.Bind(localEndpoint);
-                _listener.Listen();
+                _listener.Listen((int)SocketOptionName.MaxConnections);
                                 
-                Logger.getInstance().Log(LogType.INFO, "DCS data receiver is running");
+                Logger.getInstance().Log(LogType.INFORMATION, "DCS data receiver is running");
                 ConnectorReady?.Invoke(this, new EventArgs());
 
                 _listener.BeginAccept(new AsyncCallback(onNewConnection), null);    
@@ -164,7 +164,7 @@ namespace ATC4DCS_DCSdataReceiver
                 Logger.getInstance().Log(LogType.DEBUG, "Closing the port..");
                 _listener.Close();
                 _listener.Dispose();               
-                Logger.getInstance().Log(LogType.INFO, "DCS data receiver stopped on request");
+                Logger.getInstance().Log(LogType.INFORMATION, "DCS data receiver stopped on request");
             }
             catch (Exception ex)
             {
@@ -201,7 +201,7 @@ namespace ATC4DCS_DCSdataReceiver
             try
             {
                 Socket socket = _listener.EndAccept(ar);
-                Logger.getInstance().Log(LogType.INFO, string.Format("Accepted connection from {0}", socket.RemoteEndPoint.ToString()));
+                Logger.getInstance().Log(LogType.INFORMATION, string.Format("Accepted connection from {0}", socket.RemoteEndPoint.ToString()));
                 OnDCS_Connected(EventArgs.Empty);
 
                 var client = new ClientConnection { Socket = socket };
@@ -405,7 +405,7 @@ namespace ATC4DCS_DCSdataReceiver
             if (_gracefullStopRequested)
                 return;
 
-            Logger.getInstance().Log(LogType.INFO, "Stopping DCS data receiver...");
+            Logger.getInstance().Log(LogType.INFORMATION, "Stopping DCS data receiver...");
                         
             _gracefullStopRequested = true;
         }               

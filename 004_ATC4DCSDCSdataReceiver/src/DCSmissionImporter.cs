@@ -39,7 +39,11 @@ namespace ATC4DCS_DCSdataReceiver
                 if (missionFile == null)
                     throw new InvalidOperationException("Mission file does not contain a 'mission' entry.");
 
-                string content = File.ReadAllText(path);
+                string content;
+                using (StreamReader reader = new StreamReader(missionFile.Open()))
+                {
+                    content = reader.ReadToEnd();
+                }
                 
                 this.Mission = JsonSerializer.Deserialize<Mission>(content);
                 

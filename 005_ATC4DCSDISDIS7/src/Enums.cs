@@ -276,6 +276,14 @@ public enum ModulationDetail : ushort
     PulseModulation,
     QAM16,
     QAM64,
+    // The radio panel's own settings, beyond the DIS detail codes above.
+    FM_Carrier,
+    VHF,
+    CVSD_EMBEDDED,
+    ANALOG_o_BACKGROUND_AND_INTERFERENCE_PROPAGATION,
+    ANALOG_o_BACKGROUND_AND_INTERFERENCE_NO_PROPAGATION,
+    ANALOG_x_BACKGROUD_NO_INTERFERENCE_PROPAGATION,
+    ANALOG_x_BACKGROUND_NO_INTERFERENCE_NO_PROPAGATION,
 }
 
 /// <summary>
@@ -411,4 +419,42 @@ public enum SubCategory : byte
     JETDSZRCSet2,
     JETDSZRCSet3,
     JETDSZRCSet4,
+}
+
+public enum ProtocolFamily : byte
+{
+    RadioCommunicationsFamily = 4,
+}
+
+public enum EntityKind : byte
+{
+    Radio = 7,
+}
+
+/// <summary>
+/// Major modulation, 16 bits on the wire.
+/// </summary>
+public enum ModulationMajor : ushort
+{
+    Other,
+    Amplitude,
+    AmplitudeAngle,
+}
+
+public static class DisTime
+{
+    /// <summary>
+    /// DIS absolute timestamp: the time past the hour in units of 3600 s / 2^31, shifted left one
+    /// bit, with the low bit set to mark it absolute.
+    /// </summary>
+    public static uint DisAbsoluteTimestamp
+    {
+        get
+        {
+            DateTime now = DateTime.UtcNow;
+            double secondsPastHour = now.Minute * 60 + now.Second + now.Millisecond / 1000.0;
+            uint units = (uint)(secondsPastHour / 3600 * int.MaxValue);
+            return (units << 1) | 1;
+        }
+    }
 }

@@ -21,7 +21,7 @@ namespace ATC4DCS_License
             }
             catch (Exception)
             {
-                Logger.getInstance().Log(LogType.Error, "Invalid license file");
+                Logger.getInstance().Log(LogType.ERROR, "Invalid license file");
                 return null;
             }
         }

@@ -101,7 +101,7 @@ namespace ATC4DCS_License
             }
             catch (Exception ex)
             {
-                Logger.getInstance().Log(LogType.Error, ex.Message);
+                Logger.getInstance().Log(LogType.ERROR, ex.Message);
                 return false;
             }
         }

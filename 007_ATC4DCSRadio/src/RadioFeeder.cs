@@ -42,7 +42,6 @@ namespace ATC4DCS_Radio
         public RadioFeeder(Radio radio, int sampleRate, int bitsPerSample, bool DISenabled, ushort SiteID, ushort ApplicationID, ushort EntityID, byte RadioNumber, byte ExerciseID, Country country, double antennaLatitude, double antennaLongitude, int antennaElevation, float power)
         {
             _radio = radio;
-            _waveFormat = new WaveFormat(_sampleRate, _bitsPerSample, 1);
             _DISenabled = DISenabled;
             _siteID = SiteID;
             _applicationID = ApplicationID;
@@ -58,6 +57,7 @@ namespace ATC4DCS_Radio
             // Capture parameters
             _sampleRate = sampleRate;
             _bitsPerSample = bitsPerSample;
+            _waveFormat = new WaveFormat(_sampleRate, _bitsPerSample, 1);
 
             // Setup of transmitter and byte buffers
             _byteQueue = new ConcurrentQueue<byte[]>();
@@ -124,41 +124,41 @@ namespace ATC4DCS_Radio
                             BeginTransmission.TransmitterPdu.RadioType.EntityKind = EntityKind.Radio;
                             BeginTransmission.TransmitterPdu.RadioType.Domain = Domain.Air;
                             BeginTransmission.TransmitterPdu.RadioType.Country = _country;
-                            BeginTransmission.TransmitterPdu.RadioType.Category = Category.Radio;
-                            BeginTransmission.TransmitterPdu.RadioType.SubCategory = ATC4DCS_DIS.DIS7.SubCategory.Not_specified;
+                            BeginTransmission.TransmitterPdu.RadioType.Category = Category.VoiceTransmissionReception;
+                            BeginTransmission.TransmitterPdu.RadioType.SubCategory = ATC4DCS_DIS.DIS7.SubCategory.Other;
                             BeginTransmission.TransmitterPdu.RadioType.Specific = 0x00;
                             BeginTransmission.TransmitterPdu.RadioType.Extra = 0x00;
                             BeginTransmission.TransmitterPdu.ModulationType = new ATC4DCS_DIS.DIS7.ModulationType();
                             BeginTransmission.TransmitterPdu.ModulationType.SpreadSpectrum = new byte[2] { 0, 0 };
                             BeginTransmission.TransmitterPdu.ModulationType.MajorModulation = ModulationMajor.Amplitude;
                             BeginTransmission.TransmitterPdu.ModulationType.Detail = 2;
-                            BeginTransmission.TransmitterPdu.ModulationType.RadioSystem = RadioSystem.AM;
+                            BeginTransmission.TransmitterPdu.ModulationType.RadioSystem = RadioSystem.GenericRadioorSimpleIntercom;
                             BeginTransmission.TransmitterPdu.padding1 = 0x00;
                             BeginTransmission.TransmitterPdu.NumberOfVariableTransmitterParameterRecords = 0;
-                            BeginTransmission.TransmitterPdu.InputSource = InputSource.LiveMicrophone;
+                            BeginTransmission.TransmitterPdu.InputSource = InputSource.Pilot;
                             BeginTransmission.TransmitterPdu.LengthOfModulationParameters = 0x00;
                             BeginTransmission.TransmitterPdu.padding1 = 0x00;
                             BeginTransmission.TransmitterPdu.padding2 = new byte[2] { 0x00, 0x00 };
-                            BeginTransmission.TransmitterPdu.AntennaPatternType = AntennaPatternType.SpreadFromAntenna;
+                            BeginTransmission.TransmitterPdu.AntennaPatternType = AntennaPatternType.Isotropic_SphericalRadiationPattern_356;
                             BeginTransmission.TransmitterPdu.AntennaPatternLength = 0;
                             BeginTransmission.TransmitterPdu.TransmitFrequencyBandwidth = 10 * 1000;
-                            BeginTransmission.TransmitterPdu.TransmitState = TransmitState.ModulatingAndTransmitting;
+                            BeginTransmission.TransmitterPdu.TransmitState = TransmitState.OnAndTransmitting;
                             BeginTransmission.TransmitterPdu.CryptoKey = new byte[2] { 0x00, 0x00 };
-                            BeginTransmission.TransmitterPdu.CryptoSystem = CryptoSystem.No_encryption;
+                            BeginTransmission.TransmitterPdu.CryptoSystem = CryptoSystem.NoEncryptionDevice;
                             // COMMON HEADER
                             BeginTransmission.TransmitterPdu.Header.ProtocolVersion = 7; // IEEE 1278.1-2012
                             BeginTransmission.TransmitterPdu.Header.ExerciseID = _exerciseID;
-                            BeginTransmission.TransmitterPdu.Header.PduType = PDUType.Transmitter;
-                            BeginTransmission.TransmitterPdu.Header.ProtocolFamily = ProtocolFamily.Radio_Communications;
+                            BeginTransmission.TransmitterPdu.Header.PduType = PDUType.TransmitterPDU;
+                            BeginTransmission.TransmitterPdu.Header.ProtocolFamily = ProtocolFamily.RadioCommunicationsFamily;
                             BeginTransmission.TransmitterPdu.Header.Timestamp = DisTime.DisAbsoluteTimestamp;
-                            BeginTransmission.TransmitterPdu.Header.PDUstatus.TransferredEntityIndicator = ATC4DCS_DIS.DIS7.TransferredEntityIndicator.On;
-                            BeginTransmission.TransmitterPdu.Header.PDUstatus.LVCIndicator = ATC4DCS_DIS.DIS7.LVCIndicator.VirtualEntity;
-                            BeginTransmission.TransmitterPdu.Header.PDUstatus.CoupledExtensionIndicator = ATC4DCS_DIS.DIS7.CoupledExtensionIndicator.Off;
+                            BeginTransmission.TransmitterPdu.Header.PDUstatus.TransferredEntityIndicator = ATC4DCS_DIS.DIS7.TransferredEntityIndicator.Difference;
+                            BeginTransmission.TransmitterPdu.Header.PDUstatus.LVCIndicator = ATC4DCS_DIS.DIS7.LVCIndicator.Virtual;
+                            BeginTransmission.TransmitterPdu.Header.PDUstatus.CoupledExtensionIndicator = ATC4DCS_DIS.DIS7.CoupledExtensionIndicator.NotCoupled;
                             // Entity ID 0 is treated as a radio not attached to any entity.
                             if (_entityID == 0)
-                                BeginTransmission.TransmitterPdu.Header.PDUstatus.RadioAttachedIndicator = ATC4DCS_DIS.DIS7.RadioAttachedIndicator.NotAttachedToTransmitter;
+                                BeginTransmission.TransmitterPdu.Header.PDUstatus.RadioAttachedIndicator = ATC4DCS_DIS.DIS7.RadioAttachedIndicator.Unattached;
                             else
-                                BeginTransmission.TransmitterPdu.Header.PDUstatus.RadioAttachedIndicator = ATC4DCS_DIS.DIS7.RadioAttachedIndicator.WithTransmitter;
+                                BeginTransmission.TransmitterPdu.Header.PDUstatus.RadioAttachedIndicator = ATC4DCS_DIS.DIS7.RadioAttachedIndicator.Attached;
                             BeginTransmission.TransmitterPdu.Header.Padding = 0;
                         }
                         // AntennaLocation
@@ -241,20 +241,20 @@ namespace ATC4DCS_Radio
                         signalpdu.EncodingScheme = getDISencoding(WaveFormatEncoding.Pcm, _waveFormat);
                         signalpdu.Samples = voiceData.Samples;
                         signalpdu.SampleRate = voiceData.SampleRate;
-                        signalpdu.TDLType = TDLType.NULL;
+                        signalpdu.TDLType = TDLType.Other;
                         // Common header below
                         signalpdu.Header.ProtocolVersion = 7; // IEEE 1278.1-2012
-                        signalpdu.Header.PduType = PDUType.Signal;
+                        signalpdu.Header.PduType = PDUType.SignalPDU;
                         signalpdu.Header.ExerciseID = _exerciseID;
-                        signalpdu.Header.ProtocolFamily = ProtocolFamily.Radio_Communications;
+                        signalpdu.Header.ProtocolFamily = ProtocolFamily.RadioCommunicationsFamily;
                         signalpdu.Header.Timestamp = DisTime.DisAbsoluteTimestamp;
-                        signalpdu.Header.PDUstatus.TransferredEntityIndicator = ATC4DCS_DIS.DIS7.TransferredEntityIndicator.On;
-                        signalpdu.Header.PDUstatus.LVCIndicator = ATC4DCS_DIS.DIS7.LVCIndicator.VirtualEntity;
-                        signalpdu.Header.PDUstatus.CoupledExtensionIndicator = ATC4DCS_DIS.DIS7.CoupledExtensionIndicator.Off;
+                        signalpdu.Header.PDUstatus.TransferredEntityIndicator = ATC4DCS_DIS.DIS7.TransferredEntityIndicator.Difference;
+                        signalpdu.Header.PDUstatus.LVCIndicator = ATC4DCS_DIS.DIS7.LVCIndicator.Virtual;
+                        signalpdu.Header.PDUstatus.CoupledExtensionIndicator = ATC4DCS_DIS.DIS7.CoupledExtensionIndicator.NotCoupled;
                         if (_entityID == 0)
-                            signalpdu.Header.PDUstatus.RadioAttachedIndicator = ATC4DCS_DIS.DIS7.RadioAttachedIndicator.NotAttachedToTransmitter;
+                            signalpdu.Header.PDUstatus.RadioAttachedIndicator = ATC4DCS_DIS.DIS7.RadioAttachedIndicator.Unattached;
                         else
-                            signalpdu.Header.PDUstatus.RadioAttachedIndicator = ATC4DCS_DIS.DIS7.RadioAttachedIndicator.WithTransmitter;
+                            signalpdu.Header.PDUstatus.RadioAttachedIndicator = ATC4DCS_DIS.DIS7.RadioAttachedIndicator.Attached;
                         signalpdu.Header.Padding = 0;
                         voiceData.SignalPDU = signalpdu;
                         DateTime start = DateTime.Now;
@@ -265,7 +265,7 @@ namespace ATC4DCS_Radio
                         float slowdownFactor = 0.8F; // To handle potential differences between transmit rate and voice data rate
                         // With 1492 bytes at 16-bit and a sample rate of 8000, the audio lasts
                         // 93.25 ms. At 80% that is 74 ms, less the time TransmitMessage took.
-                        System.Threading.Thread.Sleep((int)((((slicedBytes.Length * 8.0F) / _bitsPerSample / _sampleRate) * 1000.0F) * slowdownFactor) - (int)difference.TotalMilliseconds); // To wait so we don't send too much data at once
+                        System.Threading.Thread.Sleep(Math.Max(0, (int)((((slicedBytes.Length * 8.0F) / _bitsPerSample / _sampleRate) * 1000.0F) * slowdownFactor) - (int)difference.TotalMilliseconds)); // To wait so we don't send too much data at once
                         // Advances by the full divisor, not by sendLength.
                         index = index + divisor;
                     }
@@ -291,7 +291,7 @@ namespace ATC4DCS_Radio
                     TimeSpan difference = DateTime.Now - start;
                     // Sleeps the full audio duration with no slowdown factor. For example, 16000
                     // bytes at 16-bit and 8000 Hz gives 1000 ms, less the send time.
-                    System.Threading.Thread.Sleep((int)(((slicedBytes.Length * 8.0F) / _bitsPerSample / _sampleRate) * 1000.0F) - (int)difference.TotalMilliseconds); // To wait so we don't send too much data at once
+                    System.Threading.Thread.Sleep(Math.Max(0, (int)(((slicedBytes.Length * 8.0F) / _bitsPerSample / _sampleRate) * 1000.0F) - (int)difference.TotalMilliseconds)); // To wait so we don't send too much data at once
                 }
             }
             catch (Exception ex)
@@ -304,7 +304,7 @@ namespace ATC4DCS_Radio
         {
             _gracefulStopRequested = true;
             // Clearing the queue makes the loop send its end message after the chunk in flight.
-            _byteQueue?.Clear();
+            while (_byteQueue != null && _byteQueue.TryDequeue(out _)) { }
         }
 
         public void Finish()
@@ -325,10 +325,10 @@ namespace ATC4DCS_Radio
                 switch (format.BitsPerSample)
                 {
                     case 8:
-                        retValue.EncodingType = ATC4DCS_DIS.DIS7.EncodingType.PCM_8_bit;
+                        retValue.EncodingType = ATC4DCS_DIS.DIS7.EncodingType.EIGHT_bitLinearPCM;
                         break;
                     case 16:
-                        retValue.EncodingType = ATC4DCS_DIS.DIS7.EncodingType.PCM_16_bit;
+                        retValue.EncodingType = ATC4DCS_DIS.DIS7.EncodingType.SIXTEEN_bitLinearPCM2sComplement_LittleEndian;
                         break;
                     default:
                         ATC4DCS_Common.Logger.getInstance().Log(ATC4DCS_Common.LogType.DEBUG, "Unsupported BitsPerSample " + format.BitsPerSample.ToString() + " for DIS7");
@@ -337,7 +337,7 @@ namespace ATC4DCS_Radio
             }
             else ATC4DCS_Common.Logger.getInstance().Log(ATC4DCS_Common.LogType.DEBUG, "Cannot convert from audio encoding " + encoding.ToString() + " to a DIS EncodingScheme because the encoding is not supported in DIS7. Selecting a default value");
             // The class is always EncodedVoice, even when no type could be mapped.
-            retValue.EncodingClass = EncodingClass.EncodedVoice;
+            retValue.EncodingClass = EncodingClass.Encodedaudio;
             return retValue;
 
         }
@@ -346,7 +346,7 @@ namespace ATC4DCS_Radio
         {
             // Drops queued audio without stopping the thread. The chunk in flight still goes out,
             // and once synthesis is complete, the end message follows.
-            _byteQueue?.Clear();
+            while (_byteQueue != null && _byteQueue.TryDequeue(out _)) { }
         }
 
         public void Pause()

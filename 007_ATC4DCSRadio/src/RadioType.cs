@@ -7,7 +7,10 @@ namespace ATC4DCS_Radio
     {
         SimpleRadio,
         SimpleIntercom,
-        Intercom
+        Intercom,
+        AIRrelay,
+        UHF_RADIOSET,
+        VHF_RADIOSET
     }
 
     /// <summary>
@@ -25,7 +28,8 @@ namespace ATC4DCS_Radio
     public enum DuplexMode
     {
         HalfDuplex,
-        FullDuplex
+        FullDuplex,
+        Intercom
     }
 
 }

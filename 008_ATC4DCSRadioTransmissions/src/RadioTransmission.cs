@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Buffers;
 using System.Text;
 using ATC4DCS_Common;
 using ATC4DCS_DIS.DIS7;
@@ -188,7 +187,7 @@ public class RadioTransmissionContentVoice : RadioTransmission
         set 
         {
             // With database-index encoding the sample rate is always kept at 0.
-            if (EncodingScheme.EncodingClass == EncodingClass.DatabaseIndex)
+            if (EncodingScheme.EncodingClass == EncodingClass.Databaseindex)
             {
                 _sampleRate = 0;
                 return;
@@ -203,7 +202,7 @@ public class RadioTransmissionContentVoice : RadioTransmission
         set 
         {
             // Sample count is kept only for encoded audio; every other class stores 0.
-            if (EncodingScheme.EncodingClass == EncodingClass.EncodedAudio)
+            if (EncodingScheme.EncodingClass == EncodingClass.Encodedaudio)
             {
                 _samples = value;
                 return;
@@ -241,7 +240,7 @@ public class RadioTransmissionContentVoice : RadioTransmission
             _voiceData = value;
 
             var compressedData = new MemoryStream();
-            var compressor = new System.IO.Compression.DeflateStream(compressedData, System.IO.Compression.CompressionLevel.SmallestSize);
+            var compressor = new System.IO.Compression.DeflateStream(compressedData, System.IO.Compression.CompressionLevel.Optimal);
             compressor.Write(_voiceData, 0, _voiceData.Length);
             compressor.Flush();
             compressor.Close();
@@ -399,12 +398,12 @@ public class RadioTransmissionContentVoice : RadioTransmission
 
         switch (encodingType)
         {
-            case EncodingType.LinearPCM_8bit:
+            case EncodingType.EIGHT_bitLinearPCM:
                 return 8;
-            case EncodingType.MuLaw_8bit:
+            case EncodingType.EIGHT_bitmu_law_ITU_TG:
                 return 16; // the case when convertEndianIn16bitVoiceSamples() is called at least - otherwise it is bytes going through SDR (like DSP) network only
-            case EncodingType.LinearPCM_16bit_BigEndian:
-            case EncodingType.LinearPCM_16bit_LittleEndian:
+            case EncodingType.SIXTEEN_bitLinearPCM2sComplement_BigEndian:
+            case EncodingType.SIXTEEN_bitLinearPCM2sComplement_LittleEndian:
                 return 16;
         }
 

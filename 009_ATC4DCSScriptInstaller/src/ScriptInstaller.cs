@@ -174,9 +174,9 @@ namespace ATC4DCS_ScriptInstaller
                 Logger.getInstance().Log(LogType.INFORMATION, "Deployed " + targetScriptsPath + BRAMERO + fileName);
 
                 fileName = @"\BRAMERO_clientHook.lua";
-                // This hook goes to Scripts\Hooks, not Scripts\BRAMERO, and only the BRAMERO folder is
-                // created above, so a missing Hooks folder makes the copy throw and skips the
-                // F/A-18 file after it.
+                // This hook goes to Scripts\Hooks, not Scripts\BRAMERO; the folder is created first,
+                // as DCS does not always have one.
+                System.IO.Directory.CreateDirectory(targetScriptsPath + hooks);
                 System.IO.File.Copy(sourcePath + fileName, targetScriptsPath + hooks + fileName, true);
                 Logger.getInstance().Log(LogType.INFORMATION, "Deployed " + targetScriptsPath + hooks + fileName);
 

@@ -36,7 +36,7 @@ namespace ATC4DCS_DIS.Utilities
             {
                 byte[] _buffer = _reader.ReadBytes(2);
                 Array.Reverse(_buffer);
-                return BitConverter.ToUInt16(_buffer);
+                return BitConverter.ToUInt16(_buffer, 0);
             }
             return _reader.ReadUInt16();
         }
@@ -47,7 +47,7 @@ namespace ATC4DCS_DIS.Utilities
             {
                 byte[] _buffer = _reader.ReadBytes(4);
                 Array.Reverse(_buffer);
-                return BitConverter.ToUInt32(_buffer);
+                return BitConverter.ToUInt32(_buffer, 0);
             }
             return _reader.ReadUInt32();
         }
@@ -58,7 +58,7 @@ namespace ATC4DCS_DIS.Utilities
             {
                 byte[] _buffer = _reader.ReadBytes(8);
                 Array.Reverse(_buffer);
-                return BitConverter.ToUInt64(_buffer);
+                return BitConverter.ToUInt64(_buffer, 0);
             }
             return _reader.ReadUInt64();
         }
@@ -69,7 +69,7 @@ namespace ATC4DCS_DIS.Utilities
             {
                 byte[] _buffer = _reader.ReadBytes(4);
                 Array.Reverse(_buffer);
-                return BitConverter.ToSingle(_buffer);
+                return BitConverter.ToSingle(_buffer, 0);
             }
             return _reader.ReadSingle();
         }
@@ -80,7 +80,7 @@ namespace ATC4DCS_DIS.Utilities
             {
                 byte[] _buffer = _reader.ReadBytes(8);
                 Array.Reverse(_buffer);
-                return BitConverter.ToDouble(_buffer);
+                return BitConverter.ToDouble(_buffer, 0);
             }
             return _reader.ReadDouble();
         }

@@ -1,0 +1,171 @@
+using ATC4DCS_Radio;
+using ATC4DCS_RadioTransmissions;
+using CommunicationServerStandIn;
+using System.Collections.Concurrent;
+using System.Net;
+using System.Net.Sockets;
+using Xunit;
+
+namespace DorreLio.Tests
+{
+    /// <summary>
+    /// Job 4 (connect / disconnect), 5 and 6 (transmit / receive) at the radio level: Radios talking
+    /// through the stand-in communication server on 127.0.0.1 and a free port.
+    /// </summary>
+    public class RadioTests : IDisposable
+    {
+        private const ulong F1 = 251000000, F2 = 243000000;
+        private static readonly TimeSpan Wait = TimeSpan.FromSeconds(5);
+        private readonly RelayServer _server = new RelayServer(IPAddress.Loopback, 0);
+        private readonly List<Radio> _radios = new();
+
+        public RadioTests()
+        {
+            _server.Start();
+        }
+
+        public void Dispose()
+        {
+            foreach (Radio radio in _radios)
+                radio.CloseConnection();
+            _server.Stop();
+        }
+
+        /// <summary>Received messages, each with IsReceiving as handlers saw it.</summary>
+        private BlockingCollection<(RadioTransmissionContainer Container, bool IsReceiving)> Connect(Radio radio)
+        {
+            var received = new BlockingCollection<(RadioTransmissionContainer, bool)>();
+            radio.RadioTransmissionReceived += (s, e) => received.Add((e.Container, ((Radio)s).IsReceiving));
+            _radios.Add(radio);
+            Assert.True(radio.Listen());
+            return received;
+        }
+
+        private Radio NewRadio(ulong frequency, string callsign)
+        {
+            return new Radio(frequency, callsign, IPAddress.Loopback, _server.Port, false, 500);
+        }
+
+        private static void Settle()
+        {
+            Thread.Sleep(300); // lets frames on other connections reach the server and the radios
+        }
+
+        private static void SendTransmission(Radio radio, byte[] audio)
+        {
+            radio.TransmitMessage(new RadioTransmissionBeginTransmission { Frequency = radio.Frequency });
+            var voice = new RadioTransmissionContentVoice { Frequency = radio.Frequency, VoiceData = audio, SampleRate = 8000 };
+            radio.TransmitMessage(voice);
+            radio.TransmitMessage(new RadioTransmissionEndTransmission { Frequency = radio.Frequency });
+        }
+
+        private static (RadioTransmissionContainer Container, bool IsReceiving) Next(BlockingCollection<(RadioTransmissionContainer, bool)> received)
+        {
+            Assert.True(received.TryTake(out var item, Wait), "nothing received");
+            return item;
+        }
+
+        [Fact]
+        public void Transmission_ReachesRadioOnSameFrequency_WithCallsignAudioAndReceivingState()
+        {
+            Radio sender = NewRadio(F1, "VIPER 1");
+            Connect(sender);
+            var received = Connect(NewRadio(F1, "VIPER 2"));
+            Settle();
+            byte[] audio = Enumerable.Range(0, 3200).Select(i => (byte)i).ToArray();
+
+            SendTransmission(sender, audio);
+
+            var begin = Next(received);
+            Assert.Equal(RadioTransmissionType.BeginTransmission, begin.Container.RadioTransmissionType);
+            Assert.True(begin.IsReceiving);
+            var beginMessage = new RadioTransmissionBeginTransmission();
+            beginMessage.deserialize(begin.Container.Payload);
+            Assert.Equal("VIPER 1", beginMessage.Callsign);
+
+            var voice = Next(received);
+            Assert.Equal(RadioTransmissionType.ContentVoice, voice.Container.RadioTransmissionType);
+            Assert.True(voice.IsReceiving);
+            var voiceMessage = new RadioTransmissionContentVoice();
+            voiceMessage.deserialize(voice.Container.Payload);
+            Assert.Equal("VIPER 1", voiceMessage.Callsign);
+            Assert.Equal(audio, voiceMessage.VoiceData);
+
+            var end = Next(received);
+            Assert.Equal(RadioTransmissionType.EndTransmision, end.Container.RadioTransmissionType);
+            Assert.False(end.IsReceiving);
+            Assert.Equal(begin.Container.licenseGuid, end.Container.licenseGuid);
+            Assert.False(sender.IsTransmitting);
+        }
+
+        [Fact]
+        public void Transmission_IsNotHeardOnOtherFrequency()
+        {
+            Radio sender = NewRadio(F1, "VIPER 1");
+            Connect(sender);
+            var sameFrequency = Connect(NewRadio(F1, "VIPER 2"));
+            var otherFrequency = Connect(NewRadio(F2, "VIPER 3"));
+            Settle();
+
+            SendTransmission(sender, new byte[320]);
+
+            for (int i = 0; i < 3; i++)
+                Next(sameFrequency);
+            Settle();
+            Assert.Equal(0, otherFrequency.Count);
+        }
+
+        [Fact]
+        public void FrequencyChange_MovesTheSubscription()
+        {
+            Radio onF1 = NewRadio(F1, "VIPER 1");
+            Radio onF2 = NewRadio(F2, "VIPER 2");
+            Connect(onF1);
+            Connect(onF2);
+            Radio moving = NewRadio(F2, "VIPER 3");
+            var received = Connect(moving);
+            Settle();
+
+            moving.Frequency = F1;
+            Settle();
+            SendTransmission(onF2, new byte[320]);
+            SendTransmission(onF1, new byte[320]);
+
+            for (int i = 0; i < 3; i++)
+                Assert.Equal(F1, Next(received).Container.Frequency);
+            Settle();
+            Assert.Equal(0, received.Count);
+        }
+
+        [Fact]
+        public void StoppingServer_RaisesDisconnected()
+        {
+            Radio radio = NewRadio(F1, "VIPER 1");
+            var disconnected = new ManualResetEventSlim();
+            radio.Disconnected += (s, e) => disconnected.Set();
+            Connect(radio);
+            Assert.True(radio.IsConnected);
+
+            _server.Stop();
+
+            Assert.True(disconnected.Wait(Wait));
+            Assert.False(radio.IsConnected);
+        }
+
+        [Fact]
+        public void Listen_OnClosedPort_ReturnsFalseAndRaisesDisconnected()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int closedPort = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            Radio radio = new Radio(F1, "VIPER 1", IPAddress.Loopback, closedPort, false, 500);
+            bool disconnected = false;
+            radio.Disconnected += (s, e) => disconnected = true;
+
+            Assert.False(radio.Listen());
+            Assert.True(disconnected);
+            Assert.False(radio.IsConnected);
+        }
+    }
+}
