@@ -23,8 +23,11 @@ namespace DorreLio.Tests
 
         public App(bool freshData = false)
         {
-            if (freshData && Directory.Exists(DataFolder))
-                Directory.Delete(DataFolder, true);
+            for (int i = 0; freshData && Directory.Exists(DataFolder); i++)
+            {
+                try { Directory.Delete(DataFolder, true); }
+                catch (IOException) when (i < 5) { }
+            }
             var shown = new ManualResetEventSlim();
             _ui = new Thread(() =>
             {
@@ -59,7 +62,15 @@ namespace DorreLio.Tests
         public T Ui<T>(Func<T> func) => (T)Form.Invoke(func);
         public T Get<T>(string name) => (T)typeof(Main).GetField(name, Any)!.GetValue(Form)!;
         public object? Call(string method, params object[] args) => Ui(() => typeof(Main).GetMethod(method, Any)!.Invoke(Form, args));
-        public void Click(string button) => Ui(() => Get<Button>(button).PerformClick());
+        /// <summary>Shows the button's tab, as a user must, and clicks it.</summary>
+        public void Click(string button) => Ui(() =>
+        {
+            Button b = Get<Button>(button);
+            for (Control? c = b; c != null; c = c.Parent)
+                if (c is TabPage page)
+                    ((TabControl)page.Parent).SelectedTab = page;
+            b.PerformClick();
+        });
 
         /// <summary>Waits up to ten seconds for a condition checked on the UI thread.</summary>
         public bool WaitFor(Func<bool> condition)
