@@ -137,6 +137,51 @@ namespace DorreLio.Tests
             Assert.Equal(0, received.Count);
         }
 
+        /// <summary>Job 15: RadioFeeder sends queued audio as begin, voice and end; with DIS as Signal PDUs of at most 1492 bytes.</summary>
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void RadioFeeder_SendsQueuedAudioAsBeginVoiceAndEnd(bool DISenabled)
+        {
+            Radio sender = NewRadio(F1, "TOWER");
+            Connect(sender);
+            var received = Connect(NewRadio(F1, "VIPER 2"));
+            Settle();
+            byte[] audio = Enumerable.Range(0, 3200).Select(i => (byte)i).ToArray();
+            var feeder = new RadioFeeder(sender, 8000, 16, DISenabled, 1, 13, 7, 2, 1, ATC4DCS_DIS.DIS7.Country.Russia, 41.9, 41.7, 100, 5);
+            try
+            {
+                feeder.AddAudio(audio);
+                feeder.SynthesizeComplete();
+
+                var item = Next(received);
+                Assert.Equal(RadioTransmissionType.BeginTransmission, item.Container.RadioTransmissionType);
+                var begin = new RadioTransmissionBeginTransmission();
+                begin.deserialize(item.Container.Payload);
+                Assert.Equal(F1, begin.TransmitterPdu.Frequency);
+                if (DISenabled)
+                    Assert.Equal(ATC4DCS_DIS.DIS7.Country.Russia, begin.TransmitterPdu.RadioType.Country);
+                var sent = new List<byte>();
+                while ((item = Next(received)).Container.RadioTransmissionType == RadioTransmissionType.ContentVoice)
+                {
+                    var voice = new RadioTransmissionContentVoice();
+                    voice.deserialize(item.Container.Payload);
+                    Assert.Equal(DISenabled, voice.SignalPDU != null);
+                    byte[] data = DISenabled ? voice.SignalPDU.Data : voice.VoiceData;
+                    if (DISenabled)
+                        Assert.InRange(data.Length, 1, 1492);
+                    Assert.Equal(8000u, DISenabled ? voice.SignalPDU.SampleRate : voice.SampleRate);
+                    sent.AddRange(data);
+                }
+                Assert.Equal(RadioTransmissionType.EndTransmision, item.Container.RadioTransmissionType);
+                Assert.Equal(audio, sent);
+            }
+            finally
+            {
+                feeder.Stop();
+            }
+        }
+
         [Fact]
         public void StoppingServer_RaisesDisconnected()
         {
