@@ -28,7 +28,8 @@ local function report(self)
 	send(S.COCKPIT_CONTROLS, S.int32(#fields) .. table.concat(fields))
 
 	local pos = self.LatLongAlt
-	send(S.IFF_MODE_S, S.int32(IFF_CODE) .. S.int32(pos.Alt) .. S.int32(LoGetPlayerPlaneId())
+	-- altitude in feet (DCS gives metres), as the program reads it
+	send(S.IFF_MODE_S, S.int32(IFF_CODE) .. S.int32(pos.Alt / 0.3048 + 0.5) .. S.int32(LoGetPlayerPlaneId())
 		.. S.string(LoGetPilotName() or "") .. S.double(pos.Lat) .. S.double(pos.Long)
 		.. S.int32(math.deg(self.Heading) % 360) .. S.string(aircraft.type or self.Name))
 

@@ -67,6 +67,9 @@ namespace DorreLio
         private DCSdataReceiver _receiver = null!;
         private DCSdataExportCockpitControls _controls = null!;
         private DCSdataExportRadioSettings _DCSradioSettings = null!;
+        // Seat and no-LOS callsigns come once per slot change; panels rebuilt later get them too.
+        private int _seat;
+        private DCSdataExportNoLOSCallsigns _noLOScallsigns = new();
         private RadioTransmission _lastReceivedRx = null!;
         private string _DCSAircraftType = string.Empty;
         private Radio _transponder = null!;
@@ -678,6 +681,8 @@ namespace DorreLio
                     rc.MixingSampleProvider = _mixingSampleProvider;
                     rc.RadioConfiguration = radioConfiguration.Value;
                     rc.DCSaircraftType = cbProfile.Text;
+                    rc.Seat = _seat;
+                    rc.NoLOSCallsigns = _noLOScallsigns;
                     flpRadios.Controls.Add(rc);
 
                     radioNumber++;
@@ -1137,6 +1142,7 @@ namespace DorreLio
                         DCSdataExportSlotInfo slotInfo = new();
                         slotInfo.deserialize(e.Data.Payload);
                         Logger.getInstance().Log(LogType.ALWAYS, "Player occupied seat: " + slotInfo.Seat);
+                        _seat = slotInfo.Seat;
                         // Every radio control gets the occupied seat.
                         foreach (RadioControls radio in flpRadios.Controls)
                         {
@@ -1146,6 +1152,7 @@ namespace DorreLio
                     case DCSexportDataType.NoLOSCallsigns:
                         DCSdataExportNoLOSCallsigns noLOScallsigns = new();
                         noLOScallsigns.deserialize(e.Data.Payload);
+                        _noLOScallsigns = noLOScallsigns;
                         foreach (RadioControls radio in flpRadios.Controls)
                         {
                             radio.NoLOSCallsigns = noLOScallsigns;
@@ -1348,6 +1355,7 @@ namespace DorreLio
                 rt = rtModeS;
             }
 
+            rt!.Frequency = 1090000000; // the transponder Radio's frequency, as for the F-16C_50
             SendTransponderMessage(rt!);
 
             return rt;

@@ -1,0 +1,113 @@
+using ATC4DCS_GeoTools;
+using ATC4DCS_ScriptInstaller;
+using CommunicationServerStandIn;
+using System.Diagnostics;
+using System.Net;
+
+namespace DorreLio.Tests
+{
+    /// <summary>
+    /// Job 8 (scripts installed into HOME/Saved Games) and the installed scripts run by the DCS
+    /// stand-in against the running program (job 7).
+    /// </summary>
+    public class ScriptInstallerTests
+    {
+        private const string Loader = "local ARESlfs=require('lfs');dofile(ARESlfs.writedir()..'Scripts/BRAMERO/BRAMERO_export.lua')";
+        private static readonly string SavedGames = Path.Combine(App.Home, "Saved Games");
+
+        /// <summary>Empties Saved Games, then creates the given folders in it.</summary>
+        private static void SavedGamesWith(params string[] folders)
+        {
+            if (Directory.Exists(SavedGames))
+                Directory.Delete(SavedGames, true);
+            foreach (string folder in folders)
+                Directory.CreateDirectory(Path.Combine(SavedGames, folder));
+        }
+
+        private static void AssertInstalled(string scripts, string target, params string[] files)
+        {
+            foreach (string file in files)
+                Assert.Equal(File.ReadAllText(Path.Combine(Dcs.Output, scripts, Path.GetFileName(file))), File.ReadAllText(Path.Combine(target, file)));
+        }
+
+        [Fact]
+        public void Start_InstallsClientScripts_AndLoaderLineOnce()
+        {
+            SavedGamesWith("DCS/Scripts");
+            string export = Path.Combine(Dcs.Folder, "Scripts", "Export.lua");
+            File.WriteAllText(export, "dofile(lfs.writedir()..'Scripts/TacviewGameExport.lua')\n");
+
+            using (Dcs.StartApp()) { }
+            string installed = File.ReadAllText(export);
+            using (Dcs.StartApp()) { }
+
+            AssertInstalled("Client Scripts", Path.Combine(Dcs.Folder, "Scripts"), "BRAMERO/BRAMERO_export.lua", "BRAMERO/connectDCS.lua",
+                "BRAMERO/BRAMERO_serialization.lua", "BRAMERO/F16export.lua", "BRAMERO/CH_47Fexport.lua", "BRAMERO/AH_64Dexport.lua",
+                "BRAMERO/FA_18C_export.lua", "Hooks/BRAMERO_clientHook.lua");
+            Assert.StartsWith("dofile(lfs.writedir()..'Scripts/TacviewGameExport.lua')", installed);
+            Assert.Single(installed.Split('\n'), line => line.Trim() == Loader);
+            Assert.Equal(installed, File.ReadAllText(export));
+        }
+
+        [Fact]
+        public void Start_WithoutDcsFolder_AsksForIt()
+        {
+            SavedGamesWith();
+            using (App app = Dcs.StartApp())
+            {
+                Assert.Contains(app.Messages, m => m.Contains("Please select the DCS folder in your Saved Games folder"));
+                Assert.Contains(app.Messages, m => m.Contains("Select the DCS folder"));
+                Assert.Contains(app.Messages, m => m.Contains("Error installing DCS client scripts"));
+            }
+            Assert.False(Directory.Exists(SavedGames));
+        }
+
+        [Fact]
+        public void InstallServerScripts_CopiesServerScripts()
+        {
+            SavedGamesWith("DCS.dcs_serverrelease");
+            Environment.CurrentDirectory = Dcs.Output;
+
+            Assert.True(ScriptInstaller.InstallServerScripts());
+
+            AssertInstalled("Server Scripts", Path.Combine(SavedGames, "DCS.dcs_serverrelease", "Scripts", "BRAMERO"),
+                "connectDCS.lua", "BRAMERO_serialization.lua", "MissionExportScript.lua");
+        }
+
+        [Fact]
+        public void DcsStandIn_OnInstalledScripts_DrivesTheProgram()
+        {
+            SavedGamesWith("DCS");
+            var server = new RelayServer(IPAddress.Loopback, 0);
+            server.Start();
+            string stubs = Dcs.Output;
+            while (!File.Exists(Path.Combine(stubs, "stubs", "DCS", "dcs_standin.lua")))
+                stubs = Path.GetDirectoryName(stubs.TrimEnd('/'))!;
+            stubs = Path.Combine(stubs, "stubs", "DCS");
+            try
+            {
+                using (App app = Dcs.StartApp(server.Port))
+                using (Process dcs = Process.Start(new ProcessStartInfo("lua5.1", "dcs_standin.lua \"" + Dcs.Folder + "\" scenario_f16.lua")
+                    { WorkingDirectory = stubs, UseShellExecute = false, RedirectStandardError = true }))
+                {
+                    string Status() => app.Get<Label>("lDCSconnectionStatusValue").Text;
+                    // The scenario's player sits in the F-16C_50 from 0.5 s to 5 s.
+                    Assert.True(app.WaitFor(() => app.Get<Button>("bConnect").Text == "Connected"), "radios not connected");
+                    Assert.Equal(("Mission started", "F-16C_50"), app.Ui(() => (Status(), app.Get<ComboBox>("cbProfile").Text)));
+                    List<RadioControls> panels = app.Ui(() => app.Get<FlowLayoutPanel>("flpRadios").Controls.Cast<RadioControls>().ToList());
+                    Assert.Equal(new ulong[] { 305000000, 127500000 }, panels.Select(p => p.Frequency));
+                    (double x, double y, double z) = GeoTools.GeodeticToECEF(41.93, 41.86, 10000); // 3048 m
+                    Assert.All(panels, p => Assert.Equal(("Viper 1-1", x, y, z), (p.Callsign, p.AntennaLocation.x, p.AntennaLocation.y, p.AntennaLocation.z)));
+
+                    Assert.True(dcs.WaitForExit(20000), "the DCS stand-in did not end");
+                    Assert.True(dcs.ExitCode == 0, dcs.StandardError.ReadToEnd());
+                    Assert.True(app.WaitFor(() => Status() == "Mission ended" && app.Get<Button>("bConnect").Text == "Connect"), Status());
+                }
+            }
+            finally
+            {
+                server.Stop();
+            }
+        }
+    }
+}
