@@ -2008,7 +2008,7 @@ namespace DorreLio
                     // Set before closing, so this radio's Disconnected event does not tear down
                     // the others.
                     _userInvokedDisconnect = true;
-                    rc.Radio.CloseConnection();
+                    rc.Disconnect();
                 }
 
                 RadioProfile rp = _profiles[cbProfile.Text];
@@ -2629,6 +2629,9 @@ namespace DorreLio
                 case "CH-47Fbl1":
                     audioStream = assembly.GetManifestResourceStream("DorreLio.Resources.AudioEffects.Ambient.CH47.wav")!;
                     break;
+                case "FA_18C":
+                    audioStream = assembly.GetManifestResourceStream("DorreLio.Resources.AudioEffects.Ambient.FA18.wav")!;
+                    break;
                 default:
                     backgroundBuffer = null!;
                     return;
@@ -2681,6 +2684,7 @@ namespace DorreLio
                 _inputDevice.StopRecording();
                 _inputDevice.Dispose();
             }
+            StopAudioPlayback();
 
             if (disposing && components != null)
             {

@@ -793,6 +793,9 @@ namespace DorreLio
 				// Capture drives transmission: every buffer from this device goes through
 				// _inputDevice_DataAvailable.
 				_inputDevice.DataAvailable += _inputDevice_DataAvailable;
+				// A radio added to a custom profile gets its device on connect; its echo is made then.
+				if (_radioConfiguration?.echo == true && _echoWaveProvider == null)
+					CreateEchoProvider();
 			}
 		}
 
@@ -1449,7 +1452,7 @@ namespace DorreLio
                     _radioConfiguration.ControllerName = SDL.SDL_JoystickNameForIndex(sdlEvent.jdevice.which);
                     // A button binding clears any hat binding and a hat binding clears the button,
                     // so only one is active.
-                    _radioConfiguration.ControllerButton = (int)sdlEvent.button.which;
+                    _radioConfiguration.ControllerButton = sdlEvent.jbutton.button;
                     _radioConfiguration.ControllerHat = -1;
                     _radioConfiguration.ControllerHatValue = 0;
                     showBinding();
@@ -1530,6 +1533,7 @@ namespace DorreLio
                 return;
             _transmitting = false;
             _stopTransmissionDelayCounter = 0;
+            _isReceivingAudio = true; // released before voice began: the end still goes out
         }
 
         /// <summary>

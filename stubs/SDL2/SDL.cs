@@ -20,21 +20,6 @@ namespace SDL2
         }
 
         [StructLayout(LayoutKind.Sequential)]
-        public struct SDL_MouseButtonEvent
-        {
-            public SDL_EventType type;
-            public uint timestamp;
-            public uint windowID;
-            public uint which;
-            public byte button;
-            public byte state;
-            public byte clicks;
-            public byte padding1;
-            public int x;
-            public int y;
-        }
-
-        [StructLayout(LayoutKind.Sequential)]
         public struct SDL_JoyHatEvent
         {
             public SDL_EventType type;
@@ -71,7 +56,6 @@ namespace SDL2
         public struct SDL_Event
         {
             [FieldOffset(0)] public SDL_EventType type;
-            [FieldOffset(0)] public SDL_MouseButtonEvent button;
             [FieldOffset(0)] public SDL_JoyHatEvent jhat;
             [FieldOffset(0)] public SDL_JoyButtonEvent jbutton;
             [FieldOffset(0)] public SDL_JoyDeviceEvent jdevice;

@@ -199,7 +199,7 @@ namespace DorreLio.Tests
                 app.Ui(() => app.Get<ComboBox>("cbLoglevel").Text = "WARNING");
                 Logger.getInstance().Log(LogType.INFORMATION, "not shown");
                 Logger.getInstance().Log(LogType.WARNING, "shown");
-                var entries = app.Ui(() => app.Get<ListBox>("lbLog").Items.Cast<string>().ToList());
+                var entries = app.Ui(() => app.Get<ListBox>("lbLog").Items.OfType<string>().ToList());
                 Assert.DoesNotContain(entries, e => e.EndsWith("not shown"));
                 Assert.Contains(entries, e => e.EndsWith("shown"));
             }
