@@ -762,7 +762,7 @@ namespace DorreLio
         protected override void OnClosing(CancelEventArgs e)
         {
             // Mono cancels the close when any child fails validation, hidden ones included (an
-            // empty, hidden callsign box); as on .NET, only the active control decides.
+            // empty, hidden callsign box); as on .NET, the form's own Validate decides.
             e.Cancel = !Validate(true);
             // Profiles are written first, then SaveConfiguration copies the current combo and DIS
             // values into the configuration before saving it.
