@@ -158,6 +158,27 @@ namespace DorreLio.Tests
         }
 
         [Fact]
+        public void DisSettingsAreKept()
+        {
+            using (var app = new App())
+            {
+                Assert.Contains("Netherlands", app.Ui(() => app.Get<ComboBox>("cbDIScountry").Items.Cast<string>().ToList()));
+                app.Ui(() =>
+                {
+                    app.Get<NumericUpDown>("nudSiteID").Value = 7;
+                    app.Get<NumericUpDown>("nudExerciseID").Value = 3;
+                    app.Get<NumericUpDown>("nudRadioNumber").Value = 4;
+                    app.Get<ComboBox>("cbDIScountry").Text = "Netherlands";
+                });
+            }
+            using (var app = new App())
+            {
+                Assert.Equal(new decimal[] { 7, 3, 4 }, app.Ui(() => new[] { app.Get<NumericUpDown>("nudSiteID").Value, app.Get<NumericUpDown>("nudExerciseID").Value, app.Get<NumericUpDown>("nudRadioNumber").Value }));
+                Assert.Equal("Netherlands", app.Ui(() => app.Get<ComboBox>("cbDIScountry").Text));
+            }
+        }
+
+        [Fact]
         public void HelpLinksOpenThroughTheDesktop()
         {
             string bin = Path.Combine(Path.GetTempPath(), "dorrelio-xdg");
