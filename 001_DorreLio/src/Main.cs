@@ -762,7 +762,8 @@ namespace DorreLio
         protected override void OnClosing(CancelEventArgs e)
         {
             // Mono cancels the close when any child fails validation, hidden ones included (an
-            // empty, hidden callsign box); as on .NET, the form's own Validate decides.
+            // empty, hidden callsign box). Validate decides instead; Mono's runs no Validating
+            // handler and returns true.
             e.Cancel = !Validate(true);
             // Profiles are written first, then SaveConfiguration copies the current combo and DIS
             // values into the configuration before saving it.
@@ -1884,10 +1885,12 @@ namespace DorreLio
                 if (d == DialogResult.Yes)
                 {
                     _profiles.Remove(cbProfile.Text);
+                    // Removing the selected item raises SelectedIndexChanged while the item is
+                    // still listed; the radios are rebuilt once, when index 0 is selected below.
+                    cbProfile.SelectedIndexChanged -= cbProfile_SelectedIndexChanged;
                     cbProfile.Items.RemoveAt(cbProfile.SelectedIndex);
+                    cbProfile.SelectedIndexChanged += cbProfile_SelectedIndexChanged;
                     _profiles.Save();
-                    // Selecting index 0 raises SelectedIndexChanged, which rebuilds the radios for
-                    // that profile.
                     if (cbProfile.Items.Count > 0)
                     {
                         cbProfile.SelectedIndex = 0;
@@ -2628,9 +2631,6 @@ namespace DorreLio
                     break;
                 case "CH-47Fbl1":
                     audioStream = assembly.GetManifestResourceStream("DorreLio.Resources.AudioEffects.Ambient.CH47.wav")!;
-                    break;
-                case "FA_18C":
-                    audioStream = assembly.GetManifestResourceStream("DorreLio.Resources.AudioEffects.Ambient.FA18.wav")!;
                     break;
                 default:
                     backgroundBuffer = null!;

@@ -1522,8 +1522,9 @@ namespace DorreLio
         }
 
         /// <summary>
-        /// Only clears the flag and arms the two-buffer stop counter. The end message is sent later
-        /// from _inputDevice_DataAvailable. Does nothing when disconnected or not transmitting.
+        /// Clears the flag, arms the two-buffer stop counter and marks audio as received, so the end
+        /// message is sent later from _inputDevice_DataAvailable even when released before voice
+        /// began. Does nothing when disconnected or not transmitting.
         /// </summary>
         private void StopTransmission()
         {
@@ -1720,7 +1721,7 @@ namespace DorreLio
                     }
                     break;
                 case "FA_18C":
-                    if (Math.Round(_controls.CockpitData[707], 1) == 0.5 && Math.Round(_controls.CockpitData[447], 1) == 0.100000001490116)
+                    if (Math.Round(_controls.CockpitData[707], 1) == 0.5 && Math.Round(_controls.CockpitData[447], 1) == 0.1)
                     {
                         pdu.CryptoSystem = CryptoSystem.KY_28;
                         break;
@@ -1965,7 +1966,7 @@ namespace DorreLio
                     break;
                 case "FA_18C":
                     Enc &= Math.Round(_controls.CockpitData[707], 1) == 0.5;
-                    Enc &= Math.Round(_controls.CockpitData[447], 1) == 0.100000001490116;
+                    Enc &= Math.Round(_controls.CockpitData[447], 1) == 0.1;
                     break;
                 case "CH-47Fbl1":
                     return false;

@@ -2,8 +2,8 @@ namespace ATC4DCS_Common
 {
     /// <summary>
     /// Order matters: Logger passes an entry when its type is at or before the current level, so
-    /// ALWAYS and ERROR always pass and DEBUG passes only at DEBUG. The numbers are stored in
-    /// LoggerConfiguration.cfg, so ALWAYS sits before ERROR as -1.
+    /// ALWAYS always passes, ERROR passes at every level but ALWAYS and DEBUG passes only at
+    /// DEBUG. The numbers are stored in LoggerConfiguration.cfg, so ALWAYS sits before ERROR as -1.
     /// </summary>
     public enum LogType
     {

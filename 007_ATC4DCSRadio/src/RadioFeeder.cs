@@ -336,7 +336,7 @@ namespace ATC4DCS_Radio
                 }
             }
             else ATC4DCS_Common.Logger.getInstance().Log(ATC4DCS_Common.LogType.DEBUG, "Cannot convert from audio encoding " + encoding.ToString() + " to a DIS EncodingScheme because the encoding is not supported in DIS7. Selecting a default value");
-            // The class is always EncodedVoice, even when no type could be mapped.
+            // The class is always Encodedaudio, even when no type could be mapped.
             retValue.EncodingClass = EncodingClass.Encodedaudio;
             return retValue;
 

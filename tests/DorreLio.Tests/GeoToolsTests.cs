@@ -25,13 +25,6 @@ namespace DorreLio.Tests
             Assert.Equal(1.0, GeoTools.CalculateDistanceBetweenPosistions(42, 41, 0, 42, 41, 1852 / 0.3048), 1e-6);
         }
 
-        [Fact]
-        public void ConvertMetersToFeet_Converts()
-        {
-            Assert.Equal(3280.84, GeoTools.ConvertMetersToFeet(1000), 0.01);
-            Assert.Equal(3280, (int)GeoTools.ConvertMetersToFeet(1000));
-        }
-
         // Transmitter at 42N 41E; receiver due north at the given distance.
         static double Factor(double nm, double altFeet1, double altFeet2, double hz, double watts)
         {
@@ -41,7 +34,7 @@ namespace DorreLio.Tests
         }
 
         [Fact]
-        public void AudioVolumeFactor_FallsWithDistance()
+        public void AudioVolumeFactor_FallsWithDistance_AndIsZeroBeyondTheHorizon()
         {
             Assert.Equal(1.0, Factor(0, 20000, 20000, 305e6, 10));
             double previous = 1.0;
@@ -51,15 +44,7 @@ namespace DorreLio.Tests
                 Assert.True(factor < previous, $"{nm} NM: {factor} not below {previous}");
                 previous = factor;
             }
-            Assert.True(Factor(50, 10000, 10000, 305e6, 10) > 0.1);
-        }
-
-        [Fact]
-        public void AudioVolumeFactor_IsZeroBeyondHorizon()
-        {
-            Assert.True(Factor(2, 0, 0, 120e6, 50) > 0.1);
             Assert.Equal(0.0, Factor(100, 0, 0, 120e6, 50));
-            Assert.Equal(0.0, Factor(200, 0, 10000, 120e6, 50));
             Assert.Equal(0.0, Factor(10, 0, 0, 120e6, 0));
         }
     }

@@ -104,6 +104,7 @@ namespace DorreLio.Tests
                 app.Dialog = f => f.Text == "Question" && Press(f, "Yes");
                 app.Click("bRemoveProfile");
                 Assert.True(app.WaitFor(() => !app.Get<ComboBox>("cbProfile").Items.Contains("Tower")), "line 106");
+                Assert.Equal(("AH-64D_BLK_II", 6), app.Ui(() => (app.Get<ComboBox>("cbProfile").Text, radios.Controls.Count)));
             }
             Assert.DoesNotContain("\"Tower\"", File.ReadAllText(Path.Combine(App.DataFolder, "RadioProfiles.cfg")));
         }

@@ -311,6 +311,21 @@ namespace DorreLio.Tests
         }
 
         [Fact]
+        public void FA18_CipherSwitchesOn_MarkTheTransmitterPduKY28_AndKeyUpPlaysTheCipherTone()
+        {
+            using (var rig = new Rig())
+            using (var app = new App())
+            {
+                RadioControls sender = Connect(app, "FA_18C", p => Send(p, Cockpit((108, 1), (123, 1), (707, 0.5), (447, 0.1f))))[0];
+                var listener = rig.Listen(rig.NewRadio(sender.Frequency, "TEST"));
+                var begin = new RadioTransmissionBeginTransmission();
+                begin.deserialize(Transmission(app, rig, sender, listener, () => sender.Radio!.IsTransmitting).Sent[0].Payload);
+                Assert.Equal(CryptoSystem.KY_28, begin.TransmitterPdu.CryptoSystem);
+                Assert.True((bool)typeof(RadioControls).GetMethod("IsEncrypted", App.Any)!.Invoke(sender, null), "the key-up tone is not KY_58_TX");
+            }
+        }
+
+        [Fact]
         public void AddedRadio_SendsWithItsEcho_DeletedItStopsWhatItFedTheSpeaker()
         {
             using (var rig = new Rig())

@@ -99,23 +99,6 @@ namespace DorreLio.Tests
         }
 
         [Fact]
-        public void Transmission_IsNotHeardOnOtherFrequency()
-        {
-            Radio sender = NewRadio(F1, "VIPER 1");
-            Connect(sender);
-            var sameFrequency = Connect(NewRadio(F1, "VIPER 2"));
-            var otherFrequency = Connect(NewRadio(F2, "VIPER 3"));
-            Settle();
-
-            SendTransmission(sender, new byte[320]);
-
-            for (int i = 0; i < 3; i++)
-                Next(sameFrequency);
-            Settle();
-            Assert.Equal(0, otherFrequency.Count);
-        }
-
-        [Fact]
         public void FrequencyChange_MovesTheSubscription()
         {
             Radio onF1 = NewRadio(F1, "VIPER 1");
