@@ -18,20 +18,21 @@ local function send(messageType, fields)
 	conn.send(S.message(messageType, fields))
 end
 
--- Sent in this order: the program reads the cockpit controls for the IFF reply and needs an IFF
--- message before the first radio settings.
+-- Sent in this order: IFF Mode S switches the program's profile at a change of aircraft, so the
+-- cockpit controls that follow reach the new aircraft's panels (the IFF reply reads the last
+-- report's); the program needs an IFF message before the first radio settings.
 local function report(self)
-	local fields = {}
-	for _, arg in ipairs(aircraft.args) do
-		fields[#fields + 1] = S.int32(arg) .. S.double(GetDevice(0):get_argument_value(arg))
-	end
-	send(S.COCKPIT_CONTROLS, S.int32(#fields) .. table.concat(fields))
-
 	local pos = self.LatLongAlt
 	-- altitude in feet (DCS gives metres), as the program reads it
 	send(S.IFF_MODE_S, S.int32(IFF_CODE) .. S.int32(pos.Alt / 0.3048 + 0.5) .. S.int32(LoGetPlayerPlaneId())
 		.. S.string(LoGetPilotName() or "") .. S.double(pos.Lat) .. S.double(pos.Long)
 		.. S.int32(math.deg(self.Heading) % 360) .. S.string(aircraft.type or self.Name))
+
+	local fields = {}
+	for _, arg in ipairs(aircraft.args) do
+		fields[#fields + 1] = S.int32(arg) .. S.double(GetDevice(0):get_argument_value(arg))
+	end
+	send(S.COCKPIT_CONTROLS, S.int32(#fields) .. table.concat(fields))
 
 	-- one frequency (Hz) per radio of the program's profile, in its order
 	fields = {}

@@ -1,7 +1,7 @@
 -- BRAMERO_serialization.lua: the byte layout DorreLio's DCS data receiver reads, little-endian as .NET's
 -- BinaryWriter writes it. Message = int32 payload size, int32 type, payload; payload = int32 type,
 -- int32 version 1, then the fields of that type (DCSdataExport*.cs).
-local S = {CONNECT = 0, DISCONNECT = 1, IFF_MODE_S = 5, COCKPIT_CONTROLS = 6, RADIO_SETTINGS = 7,
+local S = {CONNECT = 0, DISCONNECT = 1, TEXT_MESSAGE = 2, IFF_MODE_S = 5, COCKPIT_CONTROLS = 6, RADIO_SETTINGS = 7,
 	PLAYERSTART = 8, PLAYERSTOP = 9, TIME_COORDINATION = 10, HOOK_CONNECT = 14, HOOK_DISCONNECT = 15,
 	SLOT_INFO = 16, NO_LOS_CALLSIGNS = 17, ENGINE_INFO = 18, MISSION_NAME_AND_THEATRE = 19, MISSION_WEATHER = 20}
 

@@ -1319,7 +1319,7 @@ namespace DorreLio
                 return null; // No IFF/ Transponder power
             }
             // Value 3 sends a Mode C reply and value 5 a Mode S reply. Any other non-zero value
-            // leaves rt null.
+            // sends nothing.
             if (_controls.CockpitData[1001] == 3)
             {
                 RadioTransmission_IFF_ModeC rtModeC = new RadioTransmission_IFF_ModeC();
@@ -1356,8 +1356,12 @@ namespace DorreLio
                 rt = rtModeS;
             }
 
-            rt!.Frequency = 1090000000; // the transponder Radio's frequency, as for the F-16C_50
-            SendTransponderMessage(rt!);
+            if (rt == null)
+            {
+                return null;
+            }
+            rt.Frequency = ReservedRadioFrequencies.IFF_RESPONSE;
+            SendTransponderMessage(rt);
 
             return rt;
         }
@@ -1373,6 +1377,9 @@ namespace DorreLio
                     return;
                 }
                 _DCSAircraftType = DCSaircraftType;
+                // The cockpit controls held are the previous aircraft's; its IFF handler waits for
+                // the new aircraft's.
+                _controls = null!;
 
                 if (InvokeRequired)
                 {

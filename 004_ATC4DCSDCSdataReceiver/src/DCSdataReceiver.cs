@@ -251,7 +251,16 @@ namespace ATC4DCS_DCSdataReceiver
                 int bytesReceived = client.Socket.Receive(received);
                 
                 if (bytesReceived == 0)
+                {
+                    // DCS closed the connection
+                    client.Socket.Close();
+                    lock (_clientsLock)
+                    {
+                        _clients.Remove(client);
+                        OnDCS_Disconnected(EventArgs.Empty);
+                    }
                     return;
+                }
                 
                 // Resize the buffer to the amount of bytes received
                 Array.Resize(ref received, bytesReceived);

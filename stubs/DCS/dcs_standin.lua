@@ -1,17 +1,26 @@
 -- Stand-in for DCS World, the host program that runs DorreLio's Lua scripts; DCS is not rebuilt here.
 -- A Lua 5.1 harness (Debian lua5.1, lua-socket, lua-filesystem): like DCS it loads the hooks in
--- Scripts/Hooks, Scripts/Export.lua and the mission's script files from a Saved Games DCS folder, each
--- kind in a Lua environment of its own, gives them the DCS functions the BRAMERO scripts call with the
--- values of a scenario file, and calls their callbacks frame by frame in real time, then ends the mission.
+-- Scripts/Hooks and Scripts/Export.lua from a Saved Games DCS folder, each kind in a Lua environment of
+-- its own, gives them the DCS functions the BRAMERO scripts call with the values of a scenario file, and
+-- calls their callbacks frame by frame in real time, then ends the mission.
 -- Run: lua5.1 stubs/DCS/dcs_standin.lua "<Saved Games/DCS folder>" stubs/DCS/scenario_f16.lua
 local socket, lfs = require("socket"), require("lfs")
 local dir = arg[1]:gsub("[/\\]?$", "/")
 local sc = dofile(arg[2])
-local time, inUnit, hooks, timers = 0, false, {}, {}
+local time, inUnit, hooks = 0, false, {}
 
 function lfs.writedir() return dir end
 package.path = dir .. "Scripts/?.lua;" .. package.path
 local log = {INFO = "INFO", ERROR = "ERROR"}
+-- the terrain: ridges running east-west, each at a north coordinate x (m) and as high as its top (m)
+package.preload.terrain = function()
+	return {isVisible = function(x1, y1, z1, x2, y2, z2)
+		for _, ridge in ipairs(sc.ridges or {}) do
+			if (x1 - ridge.x) * (x2 - ridge.x) < 0 and y1 + (y2 - y1) * (ridge.x - x1) / (x2 - x1) <= ridge.top then return false end
+		end
+		return true
+	end}
+end
 function log.write(source, level, text) io.stderr:write(source, " ", level, ": ", text, "\n") end
 
 local function environment(globals)
@@ -35,17 +44,12 @@ local export = environment{
 	GetDevice = device,
 }
 local gui = environment{
-	DCS = {setUserCallbacks = function(callbacks) hooks[#hooks + 1] = callbacks end},
+	DCS = {setUserCallbacks = function(callbacks) hooks[#hooks + 1] = callbacks end, getModelTime = export.LoGetModelTime},
+	Export = {LoGetSelfData = export.LoGetSelfData, LoGetWorldObjects = function() return sc.units or {} end},
 	net = {get_my_player_id = function() return sc.me end,
 		get_player_list = function() local ids = {} for id in pairs(sc.players) do ids[#ids + 1] = id end return ids end,
 		get_player_info = function(id, field) return sc.players[id] and sc.players[id][field] end},
 }
-local missionEnv = environment{
-	env = {mission = sc.mission, getValueDictByKey = function(key) return sc.dictionary[key] end},
-	timer = {getTime = function() return time end, getAbsTime = function() return sc.mission.start_time + time end,
-		scheduleFunction = function(f, a, at) timers[#timers + 1] = {f, a, at} end},
-}
-
 local function load(env, path)
 	if lfs.attributes(path) then env.dofile(path) end
 end
@@ -64,7 +68,6 @@ end
 hook("onSimulationStart")
 load(export, dir .. "Scripts/Export.lua")
 exportCallback("LuaExportStart")
-for _, file in ipairs(sc.missionScripts or {}) do load(missionEnv, dir .. file) end
 
 for frame = 1, sc.frames do
 	time = frame * sc.dt
@@ -72,14 +75,6 @@ for frame = 1, sc.frames do
 	if sc.events[frame] then hook(unpack(sc.events[frame])) end
 	hook("onSimulationFrame")
 	exportCallback("LuaExportAfterNextFrame")
-	for i = #timers, 1, -1 do
-		local f, a, at = unpack(timers[i])
-		if at <= time then
-			table.remove(timers, i)
-			local again = f(a, time)
-			if again then timers[#timers + 1] = {f, a, again} end
-		end
-	end
 	socket.sleep(sc.dt)
 end
 exportCallback("LuaExportStop")

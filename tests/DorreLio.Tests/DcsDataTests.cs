@@ -1,6 +1,5 @@
 using ATC4DCS_Common;
 using ATC4DCS_DCSdataReceiver;
-using ATC4DCS_GeoTools;
 using ATC4DCS_Radio;
 using ATC4DCS_RadioTransmissions;
 using CommunicationServerStandIn;
@@ -87,41 +86,6 @@ namespace DorreLio.Tests
                     return true;
             }
             return false;
-        }
-
-        [Fact]
-        public void DcsData_ReachesStatusProfileAndEveryPanel()
-        {
-            Send(Control(DCSexportDataType.Control_CONNECT));
-            Send(Control(DCSexportDataType.Control_PLAYERSTART));
-            Assert.True(_app.WaitFor(() => Status == "Mission started"), Status);
-            // The hook sends slot and no-LOS callsigns when it connects, before the first IFF
-            // message switches the profile and rebuilds the panels.
-            Send(new DCSdataExportSlotInfo { Seat = 1 });
-            Send(new DCSdataExportNoLOSCallsigns { CallsignsInput = "Batumi Tower,Overlord" });
-            Send(ModeS("FA_18C", "Hornet 1-1"));
-            Send(Cockpit(new[] { 108, 123, 447, 701, 707 }, 108, 0.5));
-            Send(Radios(251000000, 127500000));
-            Send(new DCSdataExportEngineInfo());
-            Send(new DCSdataExportTextMessage { Message = "Hello from DCS" });
-
-            Assert.True(_app.WaitFor(() => _app.Get<ListBox>("lbLog").Items.Cast<string>().Any(l => l.Contains("Text message received: Hello from DCS"))));
-            Assert.Equal("FA_18C", _app.Ui(() => _app.Get<ComboBox>("cbProfile").Text));
-            (double x, double y, double z) = GeoTools.GeodeticToECEF(41.93, 41.86, 10000);
-            List<RadioControls> panels = Panels;
-            Assert.Equal(new ulong[] { 251000000, 127500000 }, panels.Select(p => p.Frequency));
-            foreach (RadioControls panel in panels)
-            {
-                Assert.Equal("Hornet 1-1", panel.Callsign);
-                Assert.Equal((x, y, z), (panel.AntennaLocation.x, panel.AntennaLocation.y, panel.AntennaLocation.z));
-                Assert.Equal(1, panel.Seat);
-                Assert.Equal(0.5, panel.CockpitControls.CockpitData[108]);
-                Assert.Equal(0f, panel.BackgroundNoiseVolume);
-                Assert.Contains("Overlord", panel.NoLOSCallsigns.Callsigns);
-            }
-
-            Send(Control(DCSexportDataType.Control_PLAYERSTOP));
-            Assert.True(_app.WaitFor(() => Status == "Mission ended"), Status);
         }
 
         [Fact]

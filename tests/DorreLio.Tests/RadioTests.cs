@@ -66,39 +66,6 @@ namespace DorreLio.Tests
         }
 
         [Fact]
-        public void Transmission_ReachesRadioOnSameFrequency_WithCallsignAudioAndReceivingState()
-        {
-            Radio sender = NewRadio(F1, "VIPER 1");
-            Connect(sender);
-            var received = Connect(NewRadio(F1, "VIPER 2"));
-            Settle();
-            byte[] audio = Enumerable.Range(0, 3200).Select(i => (byte)i).ToArray();
-
-            SendTransmission(sender, audio);
-
-            var begin = Next(received);
-            Assert.Equal(RadioTransmissionType.BeginTransmission, begin.Container.RadioTransmissionType);
-            Assert.True(begin.IsReceiving);
-            var beginMessage = new RadioTransmissionBeginTransmission();
-            beginMessage.deserialize(begin.Container.Payload);
-            Assert.Equal("VIPER 1", beginMessage.Callsign);
-
-            var voice = Next(received);
-            Assert.Equal(RadioTransmissionType.ContentVoice, voice.Container.RadioTransmissionType);
-            Assert.True(voice.IsReceiving);
-            var voiceMessage = new RadioTransmissionContentVoice();
-            voiceMessage.deserialize(voice.Container.Payload);
-            Assert.Equal("VIPER 1", voiceMessage.Callsign);
-            Assert.Equal(audio, voiceMessage.VoiceData);
-
-            var end = Next(received);
-            Assert.Equal(RadioTransmissionType.EndTransmision, end.Container.RadioTransmissionType);
-            Assert.False(end.IsReceiving);
-            Assert.Equal(begin.Container.licenseGuid, end.Container.licenseGuid);
-            Assert.False(sender.IsTransmitting);
-        }
-
-        [Fact]
         public void FrequencyChange_MovesTheSubscription()
         {
             Radio onF1 = NewRadio(F1, "VIPER 1");

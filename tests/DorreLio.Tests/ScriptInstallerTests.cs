@@ -1,3 +1,4 @@
+using ATC4DCS_DCSdataReceiver;
 using ATC4DCS_GeoTools;
 using ATC4DCS_ScriptInstaller;
 using CommunicationServerStandIn;
@@ -84,24 +85,49 @@ namespace DorreLio.Tests
             while (!File.Exists(Path.Combine(stubs, "stubs", "DCS", "dcs_standin.lua")))
                 stubs = Path.GetDirectoryName(stubs.TrimEnd('/'))!;
             stubs = Path.Combine(stubs, "stubs", "DCS");
+            Process Run(string scenario) => Process.Start(new ProcessStartInfo("lua5.1", "dcs_standin.lua \"" + Dcs.Folder + "\" " + scenario)
+                { WorkingDirectory = stubs, UseShellExecute = false, RedirectStandardError = true })!;
             try
             {
                 using (App app = Dcs.StartApp(server.Port))
-                using (Process dcs = Process.Start(new ProcessStartInfo("lua5.1", "dcs_standin.lua \"" + Dcs.Folder + "\" scenario_f16.lua")
-                    { WorkingDirectory = stubs, UseShellExecute = false, RedirectStandardError = true }))
                 {
                     string Status() => app.Get<Label>("lDCSconnectionStatusValue").Text;
-                    // The scenario's player sits in the F-16C_50 from 0.5 s to 5 s.
-                    Assert.True(app.WaitFor(() => app.Get<Button>("bConnect").Text == "Connected"), "radios not connected");
-                    Assert.Equal(("Mission started", "F-16C_50"), app.Ui(() => (Status(), app.Get<ComboBox>("cbProfile").Text)));
-                    List<RadioControls> panels = app.Ui(() => app.Get<FlowLayoutPanel>("flpRadios").Controls.Cast<RadioControls>().ToList());
-                    Assert.Equal(new ulong[] { 305000000, 127500000 }, panels.Select(p => p.Frequency));
-                    (double x, double y, double z) = GeoTools.GeodeticToECEF(41.93, 41.86, 10000); // 3048 m
-                    Assert.All(panels, p => Assert.Equal(("Viper 1-1", x, y, z), (p.Callsign, p.AntennaLocation.x, p.AntennaLocation.y, p.AntennaLocation.z)));
+                    List<RadioControls> Panels() => app.Get<FlowLayoutPanel>("flpRadios").Controls.Cast<RadioControls>().ToList();
+                    List<string> Log() => app.Get<ListBox>("lbLog").Items.Cast<string>().ToList();
+                    // DCS ends: its status returns to waiting and every connection is closed.
+                    void Ends(Process dcs)
+                    {
+                        Assert.True(dcs.WaitForExit(20000), "the DCS stand-in did not end");
+                        Assert.True(dcs.ExitCode == 0, dcs.StandardError.ReadToEnd());
+                        Assert.True(app.WaitFor(() => Status() == "Waiting for mission start..." && app.Get<Button>("bConnect").Text == "Connect"
+                            && RadioPanelTests.Field<System.Collections.ICollection>(app.Get<DCSdataReceiver>("_receiver"), "_clients").Count == 0), Status());
+                    }
 
-                    Assert.True(dcs.WaitForExit(20000), "the DCS stand-in did not end");
-                    Assert.True(dcs.ExitCode == 0, dcs.StandardError.ReadToEnd());
-                    Assert.True(app.WaitFor(() => Status() == "Mission ended" && app.Get<Button>("bConnect").Text == "Connect"), Status());
+                    using (Process dcs = Run("scenario_f16.lua"))
+                    {
+                        // The scenario's player sits in the F-16C_50 from 0.5 s to 5 s.
+                        Assert.True(app.WaitFor(() => app.Get<Button>("bConnect").Text == "Connected"), "radios not connected");
+                        Assert.Equal(("Mission started", "F-16C_50"), app.Ui(() => (Status(), app.Get<ComboBox>("cbProfile").Text)));
+                        List<RadioControls> panels = app.Ui(Panels);
+                        Assert.Equal(new ulong[] { 305000000, 127500000 }, panels.Select(p => p.Frequency));
+                        (double x, double y, double z) = GeoTools.GeodeticToECEF(41.93, 41.86, 10000); // 3048 m
+                        Assert.All(panels, p => Assert.Equal(("Viper 1-1", x, y, z), (p.Callsign, p.AntennaLocation.x, p.AntennaLocation.y, p.AntennaLocation.z)));
+                        Ends(dcs);
+                    }
+
+                    // The next aircraft, in the second seat of an AH-64D_BLK_II whose transponder sends no
+                    // reply: its own cockpit data, callsign and seat on every panel, the chat line logged,
+                    // the player behind the ridge unheard.
+                    app.Ui(() => app.Get<ListBox>("lbLog").Items.Clear());
+                    using (Process dcs = Run("scenario_ah64.lua"))
+                    {
+                        Assert.True(app.WaitFor(() => Log().Any(l => l.Contains("Text message received: Batumi Tower: Gunfighters, radio check"))
+                            && Panels().Count == 6 && Panels().All(p => p.Callsign == "Gunfighter 2-1" && string.Join(",", p.NoLOSCallsigns.Callsigns) == "Gunfighter 2-2")),
+                            string.Join("\n", app.Ui(Log)));
+                        Assert.All(app.Ui(Panels), p => Assert.Equal((1, 1.0), (p.Seat, p.CockpitControls.CockpitData[377])));
+                        Ends(dcs);
+                    }
+                    Assert.DoesNotContain(app.Ui(Log), l => l.Contains("[ERROR"));
                 }
             }
             finally
