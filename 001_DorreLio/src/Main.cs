@@ -67,7 +67,7 @@ namespace DorreLio
         private DCSdataReceiver _receiver = null!;
         private DCSdataExportCockpitControls _controls = null!;
         private DCSdataExportRadioSettings _DCSradioSettings = null!;
-        // Seat and no-LOS callsigns come once per slot change; panels rebuilt later get them too.
+        // Seat and no-LOS callsigns come only when they change; panels rebuilt later get them too.
         private int _seat;
         private DCSdataExportNoLOSCallsigns _noLOScallsigns = new();
         private RadioTransmission _lastReceivedRx = null!;
@@ -2530,8 +2530,6 @@ namespace DorreLio
                 string? targetUrl = Path.Combine(Application.StartupPath, e.Link!.LinkData!.ToString()!.Replace('\\', Path.DirectorySeparatorChar));
                 if (!string.IsNullOrEmpty(targetUrl))
                 {
-                    // Mono does not hand a shell-executed document to the desktop, so on Unix
-                    // xdg-open is started directly.
                     Process.Start(Environment.OSVersion.Platform == PlatformID.Unix
                         ? new ProcessStartInfo("xdg-open", "\"" + targetUrl + "\"")
                         : new ProcessStartInfo(targetUrl) { UseShellExecute = true });

@@ -1,11 +1,9 @@
-// Stand-in for the communication server that radios join. The real one is a game's server and is
-// not rebuilt here. This one only relays: it reads RadioTransmissionContainer frames (32-byte
-// header: int32 payload size, int32 type, uint64 frequency, 16-byte licence GUID, then the
-// payload; little-endian), keeps each connection's subscribed frequencies from the Subscribe and
-// Unsubscribe messages (sent on NO_FREQUENCY, the frequency to join in the message's own header),
-// and passes every other frame unchanged to the other connections subscribed to its frequency or
-// to FREQUENCY_ALL, never back to the sender. Frames on NO_FREQUENCY go no further. It has no
-// licence logic. Usage: mono CommunicationServer.exe [address] [port] (default 127.0.0.1 60000).
+// Stand-in for the communication server that radios join (a game's server, not rebuilt here). It
+// only relays RadioTransmissionContainer frames (32-byte little-endian header, then the payload): it
+// keeps each connection's frequencies from its Subscribe and Unsubscribe messages (sent on
+// NO_FREQUENCY) and passes every other frame to the other connections on its frequency or on
+// FREQUENCY_ALL. No licence logic. Usage: mono CommunicationServer.exe [address] [port]
+// (default 127.0.0.1 60000).
 using System.Net;
 using System.Net.Sockets;
 

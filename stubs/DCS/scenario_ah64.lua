@@ -6,9 +6,8 @@ return {
 	pilot = "Gunfighter 2-1", planeId = 16777730,
 	self = {Name = "AH-64D_BLK_II", LatLongAlt = {Lat = 42.18, Long = 42.48, Alt = 150}, Heading = 0,
 		Position = {x = 0, y = 150, z = 0}},
-	args = {[334] = 1, [335] = 1, [336] = 1, [337] = 1, [338] = 1, [377] = 1, [385] = 1, [1001] = 2},
+	args = {[377] = 1, [385] = 1, [1001] = 2},
 	radios = {[58] = 127000000, [57] = 251000000, [59] = 30000000, [60] = 30050000, [61] = 5000000},
-	engine = {RPM = {left = 101, right = 101}},
 
 	me = 1,
 	players = {[1] = {name = "Gunfighter 2-1", slot = "7_2"}, [2] = {name = "Gunfighter 2-2", slot = "8"},

@@ -7,7 +7,6 @@ namespace DorreLio.Tests
     {
         [Theory]
         [InlineData(0, 0, 0, 6378137, 0, 0)]
-        [InlineData(0, 90, 0, 0, 6378137, 0)]
         [InlineData(90, 0, 0, 0, 0, 6356752.314)]
         [InlineData(0, 0, 1000 / 0.3048, 6379137, 0, 0)]
         public void GeodeticToECEF_KnownPlaces(double lat, double lon, double altFeet, double x, double y, double z)

@@ -31,11 +31,10 @@ namespace DorreLio.Tests
             _server.Stop();
         }
 
-        /// <summary>Received messages, each with IsReceiving as handlers saw it.</summary>
-        private BlockingCollection<(RadioTransmissionContainer Container, bool IsReceiving)> Connect(Radio radio)
+        private BlockingCollection<RadioTransmissionContainer> Connect(Radio radio)
         {
-            var received = new BlockingCollection<(RadioTransmissionContainer, bool)>();
-            radio.RadioTransmissionReceived += (s, e) => received.Add((e.Container, ((Radio)s).IsReceiving));
+            var received = new BlockingCollection<RadioTransmissionContainer>();
+            radio.RadioTransmissionReceived += (s, e) => received.Add(e.Container);
             _radios.Add(radio);
             Assert.True(radio.Listen());
             return received;
@@ -59,7 +58,7 @@ namespace DorreLio.Tests
             radio.TransmitMessage(new RadioTransmissionEndTransmission { Frequency = radio.Frequency });
         }
 
-        private static (RadioTransmissionContainer Container, bool IsReceiving) Next(BlockingCollection<(RadioTransmissionContainer, bool)> received)
+        private static RadioTransmissionContainer Next(BlockingCollection<RadioTransmissionContainer> received)
         {
             Assert.True(received.TryTake(out var item, Wait), "nothing received");
             return item;
@@ -82,7 +81,7 @@ namespace DorreLio.Tests
             SendTransmission(onF1, new byte[320]);
 
             for (int i = 0; i < 3; i++)
-                Assert.Equal(F1, Next(received).Container.Frequency);
+                Assert.Equal(F1, Next(received).Frequency);
             Settle();
             Assert.Equal(0, received.Count);
         }
@@ -105,17 +104,17 @@ namespace DorreLio.Tests
                 feeder.SynthesizeComplete();
 
                 var item = Next(received);
-                Assert.Equal(RadioTransmissionType.BeginTransmission, item.Container.RadioTransmissionType);
+                Assert.Equal(RadioTransmissionType.BeginTransmission, item.RadioTransmissionType);
                 var begin = new RadioTransmissionBeginTransmission();
-                begin.deserialize(item.Container.Payload);
+                begin.deserialize(item.Payload);
                 Assert.Equal(F1, begin.TransmitterPdu.Frequency);
                 if (DISenabled)
                     Assert.Equal(ATC4DCS_DIS.DIS7.Country.Russia, begin.TransmitterPdu.RadioType.Country);
                 var sent = new List<byte>();
-                while ((item = Next(received)).Container.RadioTransmissionType == RadioTransmissionType.ContentVoice)
+                while ((item = Next(received)).RadioTransmissionType == RadioTransmissionType.ContentVoice)
                 {
                     var voice = new RadioTransmissionContentVoice();
-                    voice.deserialize(item.Container.Payload);
+                    voice.deserialize(item.Payload);
                     Assert.Equal(DISenabled, voice.SignalPDU != null);
                     byte[] data = DISenabled ? voice.SignalPDU.Data : voice.VoiceData;
                     if (DISenabled)
@@ -123,7 +122,7 @@ namespace DorreLio.Tests
                     Assert.Equal(8000u, DISenabled ? voice.SignalPDU.SampleRate : voice.SampleRate);
                     sent.AddRange(data);
                 }
-                Assert.Equal(RadioTransmissionType.EndTransmision, item.Container.RadioTransmissionType);
+                Assert.Equal(RadioTransmissionType.EndTransmision, item.RadioTransmissionType);
                 Assert.Equal(audio, sent);
             }
             finally
