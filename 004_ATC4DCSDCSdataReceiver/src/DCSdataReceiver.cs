@@ -252,13 +252,7 @@ namespace ATC4DCS_DCSdataReceiver
                 
                 if (bytesReceived == 0)
                 {
-                    // DCS closed the connection
-                    client.Socket.Close();
-                    lock (_clientsLock)
-                    {
-                        _clients.Remove(client);
-                        OnDCS_Disconnected(EventArgs.Empty);
-                    }
+                    DropClient(client); // DCS closed the connection
                     return;
                 }
                 
@@ -338,16 +332,21 @@ namespace ATC4DCS_DCSdataReceiver
 
                 if (ex is InvalidDataException)
                 {
-                    // The stream framing is broken; drop the connection and its buffered data
-                    client.ReceiveStream.Close();
-                    client.Socket?.Close();
-                    lock (_clientsLock)
-                    {
-                        _clients.Remove(client);
-                    }
-                    OnDCS_Disconnected(EventArgs.Empty);
+                    DropClient(client); // the stream framing is broken
                 }
             }
+        }
+
+        /// <summary>Closes the connection, drops it with its buffered data and reports it.</summary>
+        private void DropClient(ClientConnection client)
+        {
+            client.ReceiveStream.Close();
+            client.Socket?.Close();
+            lock (_clientsLock)
+            {
+                _clients.Remove(client);
+            }
+            OnDCS_Disconnected(EventArgs.Empty);
         }
 
         private void HandleTransmission(DCSexportDataContainer data)
