@@ -2184,7 +2184,8 @@ namespace DorreLio
         }
 
         /// <summary>
-        /// Closes the connection, then stops and drops every remote-sender stream. New streams are
+        /// Ends sending (no microphone buffer passes until the radio is keyed again), closes the
+        /// connection, then stops and drops every remote-sender stream. New streams are
         /// created on the next received transmission.
         /// </summary>
         public void Disconnect()
@@ -2194,6 +2195,7 @@ namespace DorreLio
                 if (_radio != null)
                 {
                     _transmitting = false;
+                    _isReceivingAudio = false;
                     _radio.CloseConnection();
 
                 }

@@ -326,6 +326,28 @@ namespace DorreLio.Tests
         }
 
         [Fact]
+        public void DisconnectedWhileSending_SendsNothingAfterItConnectsAgain()
+        {
+            using (var rig = new Rig())
+            using (var app = new App())
+            {
+                RadioControls sender = Connect(app, "Controller", p => app.Ui(() => Field<CheckBox>(p[0], "cbLocalEcho").Checked = true))[0];
+                var listener = rig.Listen(rig.NewRadio(sender.Frequency, "TEST"));
+                Transmission(app, rig, sender, listener, () => sender.Radio!.IsTransmitting);
+                Press(app, sender);
+                Thread.Sleep(500);
+                app.Click("bDisconnect");
+                Thread.Sleep(5500); // longer than the echo buffers while the speaker is stopped
+                while (listener.TryTake(out _)) { }
+                app.Call("Connect");
+                Assert.True(app.WaitFor(() => Status(app, sender) == "Connected"));
+                while (listener.TryTake(out var container, TimeSpan.FromSeconds(1)))
+                    Assert.NotEqual(RadioTransmissionType.ContentVoice, container.RadioTransmissionType);
+                Assert.DoesNotContain(app.Ui(() => app.Get<ListBox>("lbLog").Items.Cast<string>().ToList()), l => l.Contains("Buffer full"));
+            }
+        }
+
+        [Fact]
         public void AddedRadio_SendsWithItsEcho_DeletedItStopsWhatItFedTheSpeaker()
         {
             using (var rig = new Rig())
