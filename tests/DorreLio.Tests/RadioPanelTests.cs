@@ -12,17 +12,46 @@ using System.Runtime.InteropServices;
 
 namespace DorreLio.Tests
 {
+    /// <summary>The stand-in server on a free port and the test's own radios on it.</summary>
+    internal class Relay : IDisposable
+    {
+        public readonly RelayServer Server = new RelayServer(IPAddress.Loopback, 0);
+        private readonly List<Radio> _radios = new();
+
+        public Relay()
+        {
+            Server.Start();
+        }
+
+        /// <summary>A radio of the test on the server; what it receives is collected.</summary>
+        public BlockingCollection<RadioTransmissionContainer> Listen(Radio radio)
+        {
+            var received = new BlockingCollection<RadioTransmissionContainer>();
+            radio.RadioTransmissionReceived += (s, e) => received.Add(e.Container);
+            _radios.Add(radio);
+            Assert.True(radio.Listen());
+            return received;
+        }
+
+        public Radio NewRadio(ulong frequency, string callsign) => new Radio(frequency, callsign, IPAddress.Loopback, Server.Port, false, 500);
+
+        public virtual void Dispose()
+        {
+            foreach (Radio radio in _radios)
+                radio.CloseConnection();
+            Server.Stop();
+        }
+    }
+
     /// <summary>
     /// Sound stand-ins and the program's data folder for a test: a sine for the microphone, a file for
     /// the speaker, a free port for the DCS data receiver and the stand-in server as the only server.
     /// </summary>
-    internal sealed class Rig : IDisposable
+    internal sealed class Rig : Relay
     {
         public const int Rate = 44100;
-        public readonly RelayServer Server = new RelayServer(IPAddress.Loopback, 0);
         public readonly string Microphone, Speaker;
         private readonly List<string> _files = new();
-        private readonly List<Radio> _radios = new();
 
         public Rig()
         {
@@ -30,7 +59,6 @@ namespace DorreLio.Tests
             Speaker = Temp();
             Environment.SetEnvironmentVariable("STANDIN_MICROPHONE_WAV", Microphone);
             Environment.SetEnvironmentVariable("STANDIN_SPEAKER_WAV", Speaker);
-            Server.Start();
             if (Directory.Exists(App.DataFolder))
                 Directory.Delete(App.DataFolder, true);
             Directory.CreateDirectory(App.DataFolder);
@@ -62,18 +90,6 @@ namespace DorreLio.Tests
             listener.Stop();
             return port;
         }
-
-        /// <summary>A radio of the test on the server; what it receives is collected.</summary>
-        public BlockingCollection<RadioTransmissionContainer> Listen(Radio radio)
-        {
-            var received = new BlockingCollection<RadioTransmissionContainer>();
-            radio.RadioTransmissionReceived += (s, e) => received.Add(e.Container);
-            _radios.Add(radio);
-            Assert.True(radio.Listen());
-            return received;
-        }
-
-        public Radio NewRadio(ulong frequency, string callsign) => new Radio(frequency, callsign, IPAddress.Loopback, Server.Port, false, 500);
 
         /// <summary>Stereo frames the speaker has written so far.</summary>
         public int Written => Frames(0).Length / 2;
@@ -123,11 +139,9 @@ namespace DorreLio.Tests
             return counts.Count == 0 ? 0 : counts.Average();
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
-            foreach (Radio radio in _radios)
-                radio.CloseConnection();
-            Server.Stop();
+            base.Dispose();
             Environment.SetEnvironmentVariable("STANDIN_MICROPHONE_WAV", null);
             Environment.SetEnvironmentVariable("STANDIN_SPEAKER_WAV", null);
             _files.ForEach(File.Delete);

@@ -1,6 +1,5 @@
 using ATC4DCS_Radio;
 using ATC4DCS_RadioTransmissions;
-using CommunicationServerStandIn;
 using System.Collections.Concurrent;
 using System.Net;
 using System.Net.Sockets;
@@ -16,34 +15,9 @@ namespace DorreLio.Tests
     {
         private const ulong F1 = 251000000, F2 = 243000000;
         private static readonly TimeSpan Wait = TimeSpan.FromSeconds(5);
-        private readonly RelayServer _server = new RelayServer(IPAddress.Loopback, 0);
-        private readonly List<Radio> _radios = new();
+        private readonly Relay _relay = new();
 
-        public RadioTests()
-        {
-            _server.Start();
-        }
-
-        public void Dispose()
-        {
-            foreach (Radio radio in _radios)
-                radio.CloseConnection();
-            _server.Stop();
-        }
-
-        private BlockingCollection<RadioTransmissionContainer> Connect(Radio radio)
-        {
-            var received = new BlockingCollection<RadioTransmissionContainer>();
-            radio.RadioTransmissionReceived += (s, e) => received.Add(e.Container);
-            _radios.Add(radio);
-            Assert.True(radio.Listen());
-            return received;
-        }
-
-        private Radio NewRadio(ulong frequency, string callsign)
-        {
-            return new Radio(frequency, callsign, IPAddress.Loopback, _server.Port, false, 500);
-        }
+        public void Dispose() => _relay.Dispose();
 
         private static void Settle()
         {
@@ -67,12 +41,12 @@ namespace DorreLio.Tests
         [Fact]
         public void FrequencyChange_MovesTheSubscription()
         {
-            Radio onF1 = NewRadio(F1, "VIPER 1");
-            Radio onF2 = NewRadio(F2, "VIPER 2");
-            Connect(onF1);
-            Connect(onF2);
-            Radio moving = NewRadio(F2, "VIPER 3");
-            var received = Connect(moving);
+            Radio onF1 = _relay.NewRadio(F1, "VIPER 1");
+            Radio onF2 = _relay.NewRadio(F2, "VIPER 2");
+            _relay.Listen(onF1);
+            _relay.Listen(onF2);
+            Radio moving = _relay.NewRadio(F2, "VIPER 3");
+            var received = _relay.Listen(moving);
             Settle();
 
             moving.Frequency = F1;
@@ -92,9 +66,9 @@ namespace DorreLio.Tests
         [InlineData(true)]
         public void RadioFeeder_SendsQueuedAudioAsBeginVoiceAndEnd(bool DISenabled)
         {
-            Radio sender = NewRadio(F1, "TOWER");
-            Connect(sender);
-            var received = Connect(NewRadio(F1, "VIPER 2"));
+            Radio sender = _relay.NewRadio(F1, "TOWER");
+            _relay.Listen(sender);
+            var received = _relay.Listen(_relay.NewRadio(F1, "VIPER 2"));
             Settle();
             byte[] audio = Enumerable.Range(0, 3200).Select(i => (byte)i).ToArray();
             var feeder = new RadioFeeder(sender, 8000, 16, DISenabled, 1, 13, 7, 2, 1, ATC4DCS_DIS.DIS7.Country.Russia, 41.9, 41.7, 100, 5);
@@ -134,13 +108,13 @@ namespace DorreLio.Tests
         [Fact]
         public void StoppingServer_RaisesDisconnected()
         {
-            Radio radio = NewRadio(F1, "VIPER 1");
+            Radio radio = _relay.NewRadio(F1, "VIPER 1");
             var disconnected = new ManualResetEventSlim();
             radio.Disconnected += (s, e) => disconnected.Set();
-            Connect(radio);
+            _relay.Listen(radio);
             Assert.True(radio.IsConnected);
 
-            _server.Stop();
+            _relay.Server.Stop();
 
             Assert.True(disconnected.Wait(Wait));
             Assert.False(radio.IsConnected);
