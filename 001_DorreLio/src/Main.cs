@@ -371,13 +371,14 @@ namespace DorreLio
         }
 
         /// <summary>
-        /// Log entries can come from any thread, so the list box is updated on its own thread.
+        /// Log entries can come from any thread, so the list box is updated on its own thread. The
+        /// form is asked: under Mono a list box on a tab never shown has no handle and says no.
         /// </summary>
         private void Main_LogEntryAvailable(object sender, LoggerEventArgs e)
         {
             try
             {
-                if (lbLog.InvokeRequired)
+                if (InvokeRequired)
                 {
                     lbLog.Invoke(new Action(() =>
                     {
