@@ -109,7 +109,8 @@ namespace ATC4DCS_Radio
         }
 
         /// <summary>
-        /// Sends the message whole before returning, on its own frequency, stamped with Callsign.
+        /// Sends the message whole before returning, on its own frequency; a message that carries no
+        /// callsign is stamped with Callsign, one that carries its own keeps it.
         /// Does nothing when not connected.
         /// </summary>
         public void TransmitMessage(RadioTransmission message)
@@ -144,7 +145,8 @@ namespace ATC4DCS_Radio
                 NetworkStream? stream = _stream;
                 if (stream == null)
                     return false;
-                message.Callsign = Callsign;
+                if (message.Callsign == string.Empty)
+                    message.Callsign = Callsign;
                 RadioTransmissionContainer container = new RadioTransmissionContainer();
                 container.RadioTransmissionType = message.RadioTransmisionType;
                 container.Frequency = frequency;

@@ -106,18 +106,26 @@ namespace DorreLio.Tests
             Assert.All(Panels, panel => Assert.False(panel.Radio.IsConnected));
         }
 
-        [Fact]
-        public void ModeS_WithTransponderOn_SendsIffReplyOn1090MHz_AndNothingWhenOff()
+        /// <summary>A radio on 1090 MHz that keeps every reply the transponder sends, read as Mode S.</summary>
+        private Radio Interrogator(ConcurrentQueue<(RadioTransmissionContainer Container, RadioTransmission_IFF_ModeS Reply)> replies)
         {
-            var replies = new ConcurrentQueue<(RadioTransmissionContainer Container, RadioTransmission_IFF_ModeS Reply)>();
             var interrogator = new Radio(1090000000, "Interrogator", IPAddress.Loopback, _server.Port, false, 500);
             interrogator.RadioTransmissionReceived += (s, e) =>
             {
                 var reply = new RadioTransmission_IFF_ModeS();
-                reply.deserialize(e.Container.Payload);
+                if (e.Container.RadioTransmissionType == RadioTransmissionType.IFF_ModeS)
+                    reply.deserialize(e.Container.Payload);
                 replies.Enqueue((e.Container, reply));
             };
             Assert.True(interrogator.Listen());
+            return interrogator;
+        }
+
+        [Fact]
+        public void ModeS_WithTransponderOn_SendsIffReplyOn1090MHz_AndNothingWhenOff()
+        {
+            var replies = new ConcurrentQueue<(RadioTransmissionContainer Container, RadioTransmission_IFF_ModeS Reply)>();
+            Radio interrogator = Interrogator(replies);
             try
             {
                 // Each aircraft: the transponder off (code 7000), then on (code 1200); only replies
@@ -135,6 +143,27 @@ namespace DorreLio.Tests
                         (r.Container.RadioTransmissionType, r.Container.Frequency, r.Reply.Identification)));
                     Send(Control(DCSexportDataType.Control_PLAYERSTOP)); // closes the transponder
                 }
+            }
+            finally
+            {
+                interrogator.CloseConnection();
+            }
+        }
+
+        [Fact]
+        public void TransponderFirstInModeC_ThenModeS_RadiosConnect_AndReplyCarriesCallsign()
+        {
+            var replies = new ConcurrentQueue<(RadioTransmissionContainer Container, RadioTransmission_IFF_ModeS Reply)>();
+            Radio interrogator = Interrogator(replies);
+            try
+            {
+                Send(Control(DCSexportDataType.Control_PLAYERSTART));
+                var cockpit = Cockpit(AH64Args, 1001, 3); // Mode C: the transponder starts with no callsign
+                Assert.True(Report(() => replies.Any(r => r.Container.RadioTransmissionType == RadioTransmissionType.IFF_ModeC), cockpit, ModeS("AH-64D_BLK_II", "Hawk 1-1")));
+                cockpit.CockpitData[1001] = 5;
+
+                Assert.True(Report(() => _app.Ui(() => _app.Get<Button>("bConnect").Text == "Connected"), cockpit, ModeS("AH-64D_BLK_II", "Hawk 1-1"), Radios(127000000, 251000000, 30000000, 30050000, 5000000, 2)));
+                Assert.True(_app.WaitFor(() => replies.Any(r => (r.Container.RadioTransmissionType, r.Reply.Callsign) == (RadioTransmissionType.IFF_ModeS, "Hawk 1-1"))));
             }
             finally
             {
