@@ -775,7 +775,8 @@ namespace DorreLio
 
         private void SaveRadioConfiguration()
         {
-            _profiles.Save();
+            // Null when the stored profiles could not be loaded; the file is then left as it is.
+            _profiles?.Save();
         }
 
         private void SaveConfiguration()
@@ -924,8 +925,9 @@ namespace DorreLio
                     break;
                 }
             }
-            tbIPAddress.Text = _communicationServers[server].IPAddress;
-            tbPort.Text = _communicationServers[server].Port;
+            // A name that matches no server shows no address.
+            tbIPAddress.Text = server < _communicationServers.Count ? _communicationServers[server].IPAddress : "";
+            tbPort.Text = server < _communicationServers.Count ? _communicationServers[server].Port : "";
         }
 
         private void Disconnect_Click(object sender, EventArgs e)
@@ -1111,15 +1113,16 @@ namespace DorreLio
                         dcsRadioSettings.deserialize(e.Data.Payload);
                         // The first radio settings message is applied only once an IFF message has
                         // set _lastReceivedRx, so a callsign is known. Entry i of
-                        // RadioSettingsList goes to the i-th radio control, so the list must have
-                        // at least as many entries as there are controls.
+                        // RadioSettingsList goes to the i-th radio control; controls beyond the
+                        // list get the callsign only.
                         if(_lastReceivedRx != null && _DCSradioSettings == null) // Invoke first time
                         {
                             for (int radio = 0; radio < flpRadios.Controls.Count; radio++)
                             {
                                 RadioControls rc = (RadioControls)flpRadios.Controls[radio];
                                 rc.Callsign = _lastReceivedRx.Callsign;
-                                rc.Frequency = (ulong)dcsRadioSettings.RadioSettingsList[radio].Frequency;
+                                if (radio < dcsRadioSettings.RadioSettingsList.Count)
+                                    rc.Frequency = (ulong)dcsRadioSettings.RadioSettingsList[radio].Frequency;
                             }
                             _DCSradioSettings = dcsRadioSettings;
                         }
@@ -1585,6 +1588,7 @@ namespace DorreLio
             if (_reconnect)
             {
                 _userInvokedDisconnect = false;
+                _reconnect = false;
             }
 
             _unexpectedDisconnectReported = false; // Initialize
@@ -1607,7 +1611,17 @@ namespace DorreLio
                 bConnect.Text = "Connecting...";
             }
 
-            ConnectRadios();
+            try
+            {
+                ConnectRadios();
+            }
+            catch
+            {
+                // An address or port that does not parse connects nothing: the flag and the
+                // buttons are reset, so a later Connect can try again.
+                DisconnectRadios();
+                throw;
+            }
 
             // DisconnectRadios stops the output device, so playback is restarted on every connect.
             if (_outputDevice != null)
@@ -1853,6 +1867,7 @@ namespace DorreLio
                         Radio radio = (Radio)sender;
                         // Rejection closes all radios, not just the one that was refused.
                         MessageBox.Show(rtRejected.Reason + " (Radio on frequency: " + String.Format("{0:000.000}", (radio.Frequency / 1000000)) + " Mhz )", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        _userInvokedDisconnect = true;
                         DisconnectRadios();
                         break;
                 }
@@ -2016,9 +2031,9 @@ namespace DorreLio
                 RadioControls rc = (RadioControls)flpRadios.Controls[flpRadios.Controls.Count - 1];
                 if (rc.Radio != null && rc.Radio.IsConnected)
                 {
-                    // Set before closing, so this radio's Disconnected event does not tear down
-                    // the others.
-                    _userInvokedDisconnect = true;
+                    // Unhooked before closing, so this radio's Disconnected event does not tear
+                    // down the others, while a later loss of the others is still reported.
+                    rc.Radio.Disconnected -= Radio_Disconnected;
                     rc.Disconnect();
                 }
 
@@ -2156,16 +2171,20 @@ namespace DorreLio
             try
             {
                 _configuration.RadioNumber = (byte)nudRadioNumber.Value;
-                if (bDisconnect.Enabled)
+                bool reconnect = bDisconnect.Enabled;
+                if (reconnect)
                 {
                     _userInvokedDisconnect = true;
                     _reconnect = true;
                     DisconnectRadios();
-                    Connect();
                 }
                 // Radio numbers are assigned when controls are built, so a new base number needs a
-                // rebuild.
+                // rebuild, between the disconnect and the connect of the new controls.
                 ShowRadioProfiles();
+                if (reconnect)
+                {
+                    Connect();
+                }
             }
             catch (Exception ex)
             {
@@ -2424,7 +2443,7 @@ namespace DorreLio
                 short foregroundSample = BitConverter.ToInt16(foregroundAudio, i);
 
                 short backGroundSample = 0;
-                if (backgroundPosition < backgroundBuffer.Length)
+                if (backgroundPosition < backGroundAudio.Length)
                 {
                     backGroundSample = BitConverter.ToInt16(backGroundAudio, backgroundPosition);
                     backgroundPosition += 2;
@@ -2438,7 +2457,7 @@ namespace DorreLio
                 // sample.
                 backGroundSample = (short)(backGroundSample * BackgroundNoiseVolume);
 
-                int mixedSample = (short)(foregroundSample * _configuration.InputGain) + backGroundSample;
+                int mixedSample = (int)(foregroundSample * _configuration.InputGain) + backGroundSample;
                 // The sum is clamped to the 16-bit range before it is written back. For example,
                 // 30000 + 5000 = 35000 is stored as 32767.
                 if (mixedSample > 32767)
@@ -2661,8 +2680,11 @@ namespace DorreLio
                     resampler.ResamplerQuality = 60;
                     using (MemoryStream ms = new MemoryStream())
                     {
-                        // The whole WAV stream, header included, is kept as the noise byte array.
-                        WaveFileWriter.WriteWavFileToStream(ms, resampler);
+                        // Only the samples are kept as the noise byte array, without the WAV header.
+                        byte[] chunk = new byte[resampler.WaveFormat.AverageBytesPerSecond];
+                        int read;
+                        while ((read = resampler.Read(chunk, 0, chunk.Length)) > 0)
+                            ms.Write(chunk, 0, read);
                         backgroundBuffer = ms.ToArray();
                     }
                 }

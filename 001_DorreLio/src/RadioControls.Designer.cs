@@ -160,7 +160,7 @@ namespace DorreLio
             // lLatitudeUOM
             // 
             this.lLatitudeUOM.AutoSize = true;
-            this.lLatitudeUOM.Location = new System.Drawing.Point(384, 244);
+            this.lLatitudeUOM.Location = new System.Drawing.Point(239, 250);
             this.lLatitudeUOM.Name = "lLatitudeUOM";
             this.lLatitudeUOM.Size = new System.Drawing.Size(57, 15);
             this.lLatitudeUOM.TabIndex = 26;
@@ -169,7 +169,7 @@ namespace DorreLio
             // lLongitudeUOM
             // 
             this.lLongitudeUOM.AutoSize = true;
-            this.lLongitudeUOM.Location = new System.Drawing.Point(383, 273);
+            this.lLongitudeUOM.Location = new System.Drawing.Point(239, 279);
             this.lLongitudeUOM.Name = "lLongitudeUOM";
             this.lLongitudeUOM.Size = new System.Drawing.Size(57, 15);
             this.lLongitudeUOM.TabIndex = 25;
@@ -178,7 +178,7 @@ namespace DorreLio
             // lAltitudeUOM
             // 
             this.lAltitudeUOM.AutoSize = true;
-            this.lAltitudeUOM.Location = new System.Drawing.Point(383, 302);
+            this.lAltitudeUOM.Location = new System.Drawing.Point(240, 308);
             this.lAltitudeUOM.Name = "lAltitudeUOM";
             this.lAltitudeUOM.Size = new System.Drawing.Size(23, 15);
             this.lAltitudeUOM.TabIndex = 24;

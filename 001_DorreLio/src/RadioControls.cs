@@ -238,7 +238,11 @@ namespace DorreLio
 
                     using (MemoryStream memoryStream = new MemoryStream())
                     {
-                        WaveFileWriter.WriteWavFileToStream(memoryStream, conversionStream);
+                        // Only the samples are kept, without the WAV header.
+                        byte[] chunk = new byte[conversionStream.WaveFormat.AverageBytesPerSecond];
+                        int read;
+                        while ((read = conversionStream.Read(chunk, 0, chunk.Length)) > 0)
+                            memoryStream.Write(chunk, 0, read);
                         backgroundBuffer = memoryStream.ToArray();
                     }
                 }
@@ -248,6 +252,7 @@ namespace DorreLio
         private ulong _frequency;
         private bool _vox;
         private bool _CH47FBl1_Call;
+        private float _CH47FBl1_Volume = 1f;
         private bool _hotMic;
         private DCSdataExportCockpitControls _controls;
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
@@ -363,10 +368,11 @@ namespace DorreLio
                         // VOXthreshold.
                         _voxThreshold = 1 - DCSvolumeToRadioVolume(_controls.CockpitData[baseIndex + 23]);
 
-                        _vox = vox;
-
+                        // VOX mode is switched by the 2-second timers below. While it is on, the
+                        // knob is the threshold, so the base volume stays the last one set.
                         if (!_vox)
-                            _volume = DCSvolumeToRadioVolume(_controls.CockpitData[baseIndex + 23]);
+                            _CH47FBl1_Volume = DCSvolumeToRadioVolume(_controls.CockpitData[baseIndex + 23]);
+                        _volume = _CH47FBl1_Volume;
                         var hotmic = Math.Round(_controls.CockpitData[baseIndex + 26], 1) == 1;
                         var xmit = Math.Round(_controls.CockpitData[baseIndex + 22], 1) == 0.5;
 
@@ -587,7 +593,8 @@ namespace DorreLio
             {
                 info.Value.Volume = _volume;
             }
-            _echoVolumeProvider.Volume = _volume;
+            if (_echoVolumeProvider != null)
+                _echoVolumeProvider.Volume = _volume;
         }
 
         /// <summary>
@@ -1141,7 +1148,7 @@ namespace DorreLio
                 // The noise loops. At its end the position resets, and that one sample gets no
                 // noise. backgroundPosition belongs to this panel while the buffer is shared by
                 // all panels.
-                if (backgroundPosition < backgroundBuffer.Length)
+                if (backgroundPosition < backGroundAudio.Length)
                 {
                     backgroundSample = BitConverter.ToInt16(backGroundAudio, backgroundPosition);
                     backgroundPosition += 2;
@@ -1155,7 +1162,7 @@ namespace DorreLio
                 backgroundSample = (short)(backgroundSample * BackgroundNoiseVolume);
 
 				// Add samples
-				int mixedSample = (short)((float)foregroundSample * _configuration.InputGain) + backgroundSample;
+				int mixedSample = (int)((float)foregroundSample * _configuration.InputGain) + backgroundSample;
                 // Clamp to 16 bit range to prevent overflow when adding
                 if (mixedSample > short.MaxValue)
                 {
@@ -1402,7 +1409,7 @@ namespace DorreLio
             {
                 double dValue = double.Parse(tbFrequency.Text.Replace(',', '.'), CultureInfo.InvariantCulture);
 
-                _radioConfiguration.Frequency = (UInt32)(dValue * 1000000);
+                _radioConfiguration.Frequency = (UInt32)Math.Round(dValue * 1000000);
                 tbFrequency.Text = string.Format("{0:000.000}", _radioConfiguration.Frequency / 1000000d);
 
                 this.Frequency = _radioConfiguration.Frequency;

@@ -40,11 +40,11 @@ namespace DorreLio
             RadioProfiles profiles = null;
             try
             {
-                // Any failure, not only a missing file, lands in the catch below and replaces the
-                // stored profiles with an empty set.
+                // Only a missing file lands in the catch below. A file that cannot be read or
+                // parsed is left as it is, and the exception goes to the caller.
                 profiles = JsonSerializer.Deserialize<RadioProfiles>(File.ReadAllText(RadioProfiles.DATA_DIRECTORY + RadioProfiles.PROFILES_FILENAME), new JsonSerializerOptions() { IncludeFields = true });
             }
-            catch (Exception ex)
+            catch (Exception ex) when (!File.Exists(RadioProfiles.DATA_DIRECTORY + RadioProfiles.PROFILES_FILENAME))
             {
                 //did not find a file. Create a new RadioProfiles config
                 try

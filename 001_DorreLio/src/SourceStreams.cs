@@ -249,15 +249,15 @@ namespace DorreLio
 			// changes. The noise chain always stays at the target rate.
 			if (this._bufferedWaveProvider.WaveFormat.SampleRate != sampleRate)
 			{
-				// The old voice input leaves the mixer before its replacement is added, so two
-				// voice chains never play together.
-				this._mixingSampleProvider.RemoveMixerInput(this._volumeSampleProvider);
+				// The old voice input plays out what it holds, then leaves the mixer before its
+				// replacement is added, so two voice chains never play together.
 				this._audioFeeder.Finish();
 
 				while (this._bufferedWaveProvider.BufferedBytes > 0)
 				{
 					Thread.Sleep(this._bufferedWaveProvider.BufferedBytes / (this._bufferedNoiseWaveProdiver.WaveFormat.BitsPerSample * this._bufferedNoiseWaveProdiver.WaveFormat.SampleRate));
 				}
+				this._mixingSampleProvider.RemoveMixerInput(this._volumeSampleProvider);
 
 				this._bufferedWaveProvider = new BufferedWaveProvider(new WaveFormat(sampleRate, 16, 1));
 				this._audioFeeder = new ATC4DCS_Common.AudioFeeder(this._bufferedWaveProvider);
@@ -271,8 +271,10 @@ namespace DorreLio
                 this._mixingSampleProvider.AddMixerInput(this._volumeSampleProvider);
 			}
 
-            // Only µ-law is decoded; every other case queues the payload bytes as received.
-            switch (voice.EncodingScheme.EncodingType)
+            // µ-law is decoded and big-endian PCM is swapped to this host's little-endian order;
+            // every other case queues the payload bytes as received. A Signal PDU carries its own
+            // encoding scheme.
+            switch (voice.getEncodingType())
 			{
                 case EncodingType.EIGHT_bitmu_law_ITU_TG:
 
@@ -280,11 +282,11 @@ namespace DorreLio
                     // This method was produced due to the fact, that using codec compressed samples and ensuring WaveFormat to corresponding PCM16 bits perfomed poor quality
                     // this new method uses NAudio PCMU Codec with decoded PCM-16 output samples
 
-					var audio = convertMuLawToPCM(voice.VoiceData);
+					var audio = convertMuLawToPCM(voice.SignalPDU == null ? voice.VoiceData : voice.SignalPDU.Data);
 					this._audioFeeder.AddAudio(audio);
 					break;
 
-                case EncodingType.SIXTEEN_bitLinearPCM2sComplement_BigEndian:
+                case EncodingType.SIXTEEN_bitLinearPCM2sComplement_LittleEndian:
 				case EncodingType.Opus361:
                     if (voice.SignalPDU == null)
                         this._audioFeeder.AddAudio(voice.VoiceData);
@@ -293,7 +295,7 @@ namespace DorreLio
 
                     break;
 
-				case EncodingType.SIXTEEN_bitLinearPCM2sComplement_LittleEndian:
+				case EncodingType.SIXTEEN_bitLinearPCM2sComplement_BigEndian:
                     byte[] d;
                     if (voice.SignalPDU == null)
                         d = voice.VoiceData;
@@ -306,10 +308,7 @@ namespace DorreLio
 						temp[i + 0] = d[i + 1];
 						temp[i + 1] = d[i + 0];
 					}
-                    if (voice.SignalPDU == null)
-                        this._audioFeeder.AddAudio(voice.VoiceData);
-                    else
-                        this._audioFeeder.AddAudio(voice.SignalPDU.Data);
+                    this._audioFeeder.AddAudio(temp);
                     break;
                 default:
                     if (voice.SignalPDU == null)

@@ -52,6 +52,17 @@ namespace DorreLio.Tests
         }
 
         [Fact]
+        public void UnreadableProfilesFileIsLeftAsItIs()
+        {
+            string file = Path.Combine(App.DataFolder, "RadioProfiles.cfg");
+            using (new App(freshData: true)) { }
+            File.WriteAllText(file, "{ \"Tower\": ");
+            using (var app = new App())
+                Assert.Empty(app.Ui(() => app.Get<ComboBox>("cbProfile").Items));
+            Assert.Equal("{ \"Tower\": ", File.ReadAllText(file));
+        }
+
+        [Fact]
         public void CustomProfilesAndRadiosAreAddedRemovedAndKept()
         {
             using (var app = new App(freshData: true))
@@ -89,6 +100,9 @@ namespace DorreLio.Tests
                     var callsign = radios.Controls[0].Controls.Find("tbCallsign", true)[0];
                     callsign.Text = "Batumi Tower";
                     callsign.Focus();
+                    var frequency = radios.Controls[0].Controls.Find("tbFrequency", true)[0];
+                    frequency.Text = "128.010";
+                    frequency.Focus();
                     app.Get<Button>("bAddRadio").Focus();
                 });
 
@@ -101,6 +115,7 @@ namespace DorreLio.Tests
                 var radios = app.Get<FlowLayoutPanel>("flpRadios");
                 app.Ui(() => app.Get<ComboBox>("cbProfile").Text = "Tower");
                 Assert.Equal("Batumi Tower", app.Ui(() => ((RadioControls)radios.Controls[0]).RadioConfiguration.Callsign));
+                Assert.Equal(128010000UL, app.Ui(() => ((RadioControls)radios.Controls[0]).RadioConfiguration.Frequency));
                 app.Dialog = f => f.Text == "Question" && Press(f, "Yes");
                 app.Click("bRemoveProfile");
                 Assert.True(app.WaitFor(() => !app.Get<ComboBox>("cbProfile").Items.Contains("Tower")), "line 106");

@@ -463,6 +463,120 @@ namespace DorreLio.Tests
             }
         }
 
+        [Fact]
+        public void Chinook_VoxSwitchHeldTwoSeconds_TurnsVoxOn_AndKeepsTheVolume()
+        {
+            using (var rig = new Rig())
+            using (var app = new App())
+            {
+                RadioControls[] panels = Connect(app, "CH-47Fbl1");
+                (int, double)[] chinook = { (591, 0.5), (593, 1), (595, 1), (597, 1), (599, 1), (613, 0), (614, 0.7), (617, 0), (618, 0), (1302, 0), (1466, 0) };
+                // Held for more than two seconds, then released: VOX stays on and keys by voice
+                // over the threshold (1 - 0.7), across later cockpit updates.
+                foreach (int vox in Enumerable.Repeat(1, 9).Concat(Enumerable.Repeat(0, 6)))
+                {
+                    Send(panels, Cockpit(chinook.Append((616, vox)).ToArray()));
+                    Thread.Sleep(300);
+                }
+                Assert.True(panels[5].Radio!.IsTransmitting);
+                // The knob (0.7) was the base volume before VOX; radio 1's own knob halves it once.
+                Assert.Equal(0.35f, Field<float>(panels[0], "_volume"), 3);
+            }
+        }
+
+        [Fact]
+        public void InputGainAboveOne_ClipsTheMicrophoneInsteadOfWrapping()
+        {
+            using (var rig = new Rig())
+            using (var app = new App())
+            {
+                app.Get<DorreLioConfiguration>("_configuration").InputGain = 2;
+                RadioControls sender = Connect(app, "Controller")[0];
+                var listener = rig.Listen(rig.NewRadio(sender.Frequency, "TEST"));
+                var sent = Transmission(app, rig, sender, listener, () => sender.Radio!.IsTransmitting).Sent;
+                foreach (var container in sent.Where(c => c.RadioTransmissionType == RadioTransmissionType.ContentVoice))
+                {
+                    var voice = new RadioTransmissionContentVoice();
+                    voice.deserialize(container.Payload);
+                    short[] samples = Enumerable.Range(0, voice.VoiceData.Length / 2).Select(i => BitConverter.ToInt16(voice.VoiceData, i * 2)).ToArray();
+                    Assert.Equal(short.MaxValue, samples.Max());
+                    Assert.All(samples.Skip(1).Select((s, i) => Math.Abs(s - samples[i])), step => Assert.InRange(step, 0, 32767));
+                }
+            }
+        }
+
+        [Fact]
+        public void ReceivedDisVoice_BigEndianThenMuLawAtAnotherRate_IsPlayed()
+        {
+            using (var rig = new Rig())
+            using (var app = new App())
+            {
+                RadioControls receiver = Connect(app, "Controller")[0];
+                Radio other = rig.NewRadio(receiver.Frequency, "OTHER");
+                rig.Listen(other);
+                int from = rig.Written;
+                other.TransmitMessage(new RadioTransmissionBeginTransmission { Frequency = receiver.Frequency });
+                // Half a second of 1 kHz each, sent at once: 16-bit big-endian at 44100 Hz, then
+                // µ-law at 8000 Hz while the first still plays.
+                foreach (var (type, rate) in new[] { (EncodingType.SIXTEEN_bitLinearPCM2sComplement_BigEndian, 44100), (EncodingType.EIGHT_bitmu_law_ITU_TG, 8000) })
+                    for (int packet = 0; packet < 10; packet++)
+                    {
+                        short[] sine = Enumerable.Range(0, rate / 20).Select(i => (short)(16000 * Math.Sin(2 * Math.PI * 1000 * i / rate))).ToArray();
+                        byte[] data = type == EncodingType.EIGHT_bitmu_law_ITU_TG ? sine.Select(NAudio.Codecs.MuLawEncoder.LinearToMuLawSample).ToArray()
+                            : sine.SelectMany(s => new[] { (byte)(s >> 8), (byte)s }).ToArray();
+                        var signal = new SignalPDU { EncodingScheme = new EncodingScheme { EncodingType = type }, SampleRate = (uint)rate, Data = data, DataLength = (ushort)(data.Length * 8), Samples = (ushort)sine.Length };
+                        other.TransmitMessage(new RadioTransmissionContentVoice { Frequency = receiver.Frequency, SignalPDU = signal });
+                    }
+                other.TransmitMessage(new RadioTransmissionEndTransmission { Frequency = receiver.Frequency });
+                Assert.True(app.WaitFor(() => Status(app, receiver) == "Connected"), "the receiving thread hangs");
+                Thread.Sleep(1500);
+                float[] played = rig.Frames(from);
+                Assert.InRange(Rig.Crossings(played, 0), 17, 23);
+                // Both halves are heard: 10 ms blocks with sound.
+                int sounding = Enumerable.Range(0, played.Length / 882).Count(b => Rig.Rms(played.Skip(b * 882).Take(882).ToArray(), 0) > 0.05);
+                Assert.InRange(sounding, 85, 115);
+            }
+        }
+
+        [Fact]
+        public void Reconnects_FollowABadPortTheRadioNumberAndADeletedRadio_AndServerChoiceWhileDisconnected()
+        {
+            using (var rig = new Rig())
+            {
+                File.WriteAllText(Path.Combine(App.DataFolder, "CommunicationServers.cfg"), "[{\"Name\":\"Stand-in\",\"IPAddress\":\"127.0.0.1\",\"Port\":\"" + rig.Server.Port
+                    + "\"},{\"Name\":\"Other\",\"IPAddress\":\"127.0.0.1\",\"Port\":\"" + rig.Server.Port + "\"}]");
+                using (var app = new App())
+                {
+                    var port = app.Get<TextBox>("tbPort");
+                    // A port that does not parse connects nothing, and the next connect still runs.
+                    RadioControls old = Connect(app, "Controller", p =>
+                    {
+                        app.Ui(() => port.Text = "none");
+                        Assert.ThrowsAny<Exception>(() => app.Call("Connect"));
+                        app.Ui(() => port.Text = rig.Server.Port.ToString());
+                    })[0];
+
+                    // A new radio number rebuilds the panels, and the new ones are connected.
+                    app.Ui(() => app.Get<NumericUpDown>("nudRadioNumber").Value = 5);
+                    Assert.True(app.WaitFor(() => Panels(app).All(p => p != old && p.Radio?.IsConnected == true)), "the new panels are not connected");
+                    Assert.False(old.Radio!.IsConnected);
+
+                    // After a deleted radio, losing the server is still reported.
+                    app.Click("bAddRadio");
+                    app.Click("bDeleteRadio");
+                    rig.Server.Stop();
+                    Assert.True(app.WaitFor(() => app.Messages.Any(m => m.StartsWith("Unexpected radio disconnect"))), "the lost server is not reported");
+                    Assert.True(app.Ui(() => app.Get<Button>("bConnect").Enabled));
+
+                    // Choosing a server while disconnected does not connect.
+                    int Connects() => app.Ui(() => app.Get<ListBox>("lbLog").Items.Cast<string>().Count(l => l.Contains("Connecting radio's")));
+                    int connects = Connects();
+                    app.Ui(() => app.Get<ComboBox>("cbCommunicationServer").Text = "Other");
+                    Assert.Equal(connects, Connects());
+                }
+            }
+        }
+
         private const string Sdl = "libSDL2-2.0.so.0";
         [DllImport(Sdl)] private static extern int SDL_JoystickAttachVirtual(int type, int axes, int buttons, int hats);
         [DllImport(Sdl)] private static extern int SDL_JoystickDetachVirtual(int deviceIndex);
