@@ -139,7 +139,7 @@ public class RadioTransmissionContentText : RadioTransmission
         _writer.Write(Content);
         byte[] _bytes = _memoryStream.ToArray();
 
-        if (GetType() == typeof(RadioTransmission_IFF_ModeS))
+        if (GetType() == typeof(RadioTransmissionContentText))
         {
             _writer.Close();
             _memoryStream.Close();
@@ -229,7 +229,7 @@ public class RadioTransmissionContentVoice : RadioTransmission
             var inputStream = new MemoryStream(_voiceData);
 
             var decompressedStream = new MemoryStream();
-            var decompressor = new System.IO.Compression.DeflateStream(inputStream, System.IO.Compression.CompressionMode.Decompress);
+            using var decompressor = new System.IO.Compression.DeflateStream(inputStream, System.IO.Compression.CompressionMode.Decompress);
             decompressor.CopyTo(decompressedStream);
             return decompressedStream.ToArray();
         }
@@ -344,12 +344,13 @@ public class RadioTransmissionContentVoice : RadioTransmission
 
     /// <summary>
     /// Swaps each byte pair in place. An odd trailing byte is left unchanged. Without a Signal PDU
-    /// the swap runs on the compressed bytes.
+    /// the audio is decompressed for the swap and compressed again.
     /// </summary>
     public void convertEndianIn16bitVoiceSamples()
     {
         if (_signalPDU == null)
         {
+            _voiceData = VoiceData;
             for (int i = 0; i + 1 < _voiceData.Length; i += 2)
             {
                 byte[] two_bytes = new byte[2];
@@ -358,6 +359,7 @@ public class RadioTransmissionContentVoice : RadioTransmission
                 _voiceData[i] = two_bytes[0];
                 _voiceData[i + 1] = two_bytes[1];
             }
+            VoiceData = _voiceData;
             return;
         }
 

@@ -30,7 +30,7 @@ public class RadioTransmissionBeginTransmission : RadioTransmission
         _writer.Write(transmitterStream.ToArray());
 
         byte[] _bytes = _memoryStream.ToArray();
-        if (GetType() == typeof(RadioTransmission))
+        if (GetType() == typeof(RadioTransmissionBeginTransmission))
         {
             _writer.Close();
             _memoryStream.Close();
@@ -46,7 +46,7 @@ public class RadioTransmissionBeginTransmission : RadioTransmission
         DISstreamReader reader = new DISstreamReader(buffer);
         TransmitterPdu.Deserialize(reader);
 
-        if (GetType() == typeof(RadioTransmission))
+        if (GetType() == typeof(RadioTransmissionBeginTransmission))
         {
             _reader.Close();
             _memoryStream.Close();

@@ -28,7 +28,7 @@ public class RadioTransmissionEndTransmission : RadioTransmission
         _writer.Write(transmitterStream.ToArray());
 
         byte[] _bytes = _memoryStream.ToArray();
-        if (GetType() == typeof(RadioTransmission))
+        if (GetType() == typeof(RadioTransmissionEndTransmission))
         {
             _writer.Close();
             _memoryStream.Close();
@@ -44,7 +44,7 @@ public class RadioTransmissionEndTransmission : RadioTransmission
         DISstreamReader reader = new DISstreamReader(buffer);
         TransmitterPdu.Deserialize(reader);
 
-        if (GetType() == typeof(RadioTransmission))
+        if (GetType() == typeof(RadioTransmissionEndTransmission))
         {
             _reader.Close();
             _memoryStream.Close();

@@ -21,7 +21,7 @@ public class RadioTransmissionMIDS : RadioTransmission_IFF_ModeS
         _writer.Write(_coalition);
         byte[] _bytes = _memoryStream.ToArray();
 
-        if (GetType() == typeof(RadioTransmission_IFF_ModeS))
+        if (GetType() == typeof(RadioTransmissionMIDS))
         {
             _writer.Close();
             _memoryStream.Close();
@@ -34,7 +34,7 @@ public class RadioTransmissionMIDS : RadioTransmission_IFF_ModeS
         base.deserialize(bytes);
         _coalition = _reader.ReadInt32();
 
-        if (GetType() == typeof(RadioTransmission_IFF_ModeS))
+        if (GetType() == typeof(RadioTransmissionMIDS))
         {
             _reader.Close();
             _memoryStream.Close();

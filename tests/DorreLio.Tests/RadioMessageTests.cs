@@ -129,6 +129,20 @@ namespace DorreLio.Tests
             Assert.Equal(message.serialize(), copy.serialize());
         }
 
+        /// <summary>Swapping to or from big-endian turns each 16-bit sample of the audio, with or without a Signal PDU.</summary>
+        [Fact]
+        public void Voice_EndianConversion_SwapsEachSample()
+        {
+            var voice = new RadioTransmissionContentVoice { VoiceData = new byte[] { 1, 2, 3, 4, 5 } };
+            var voiceDis = new RadioTransmissionContentVoice { SignalPDU = Signal(new byte[] { 1, 2, 3, 4, 5 }) };
+
+            voice.convertEndianIn16bitVoiceSamples();
+            voiceDis.convertEndianIn16bitVoiceSamples();
+
+            Assert.Equal(new byte[] { 2, 1, 4, 3, 5 }, voice.VoiceData);
+            Assert.Equal(new byte[] { 2, 1, 4, 3, 5 }, voiceDis.SignalPDU.Data);
+        }
+
         /// <summary>
         /// Frames reach a Radio in pieces: part of a header, a whole frame with half the next, then
         /// the rest of two frames together.
