@@ -276,8 +276,9 @@ namespace ATC4DCS_ScriptInstaller
                 string BRAMERO = @"\BRAMERO";
                 string hooks = @"\Hooks";
 
-                // Create folder
+                // Create folders
                 System.IO.Directory.CreateDirectory(targetScriptsPath + BRAMERO);
+                System.IO.Directory.CreateDirectory(targetScriptsPath + hooks);
 
                 string fileName = @"\connectDCS.lua";
                 System.IO.File.Copy(sourcePath + fileName, targetScriptsPath + BRAMERO + fileName, true);
@@ -295,8 +296,7 @@ namespace ATC4DCS_ScriptInstaller
                 if (System.IO.File.Exists(sourcePath + fileName))
                 {
                     // Both hook files are optional: if they are missing from the source folder
-                    // they are skipped instead of failing the install, but the Hooks folder must
-                    // already exist in the target.
+                    // they are skipped instead of failing the install.
                     System.IO.File.Copy(sourcePath + fileName, targetScriptsPath + hooks + fileName, true);
                     Logger.getInstance().Log(LogType.INFORMATION, "Deployed " + targetScriptsPath + hooks + fileName);
                 }

@@ -63,16 +63,25 @@ namespace DorreLio.Tests
             Assert.False(Directory.Exists(SavedGames));
         }
 
+        /// <summary>A hook in Server Scripts goes to Scripts/Hooks, which the install creates.</summary>
         [Fact]
-        public void InstallServerScripts_CopiesServerScripts()
+        public void InstallServerScripts_CopiesServerScriptsAndHooks()
         {
             SavedGamesWith("DCS.dcs_serverrelease");
             Environment.CurrentDirectory = Dcs.Output;
+            string hook = Path.Combine(Dcs.Output, "Server Scripts", "BRAMERO_AirTrafficControl_Hook.lua");
+            File.WriteAllText(hook, "-- hook\n");
+            try
+            {
+                Assert.True(ScriptInstaller.InstallServerScripts());
 
-            Assert.True(ScriptInstaller.InstallServerScripts());
-
-            AssertInstalled("Server Scripts", Path.Combine(SavedGames, "DCS.dcs_serverrelease", "Scripts", "BRAMERO"),
-                "connectDCS.lua", "BRAMERO_serialization.lua", "MissionExportScript.lua");
+                AssertInstalled("Server Scripts", Path.Combine(SavedGames, "DCS.dcs_serverrelease", "Scripts"),
+                    "BRAMERO/connectDCS.lua", "BRAMERO/BRAMERO_serialization.lua", "BRAMERO/MissionExportScript.lua", "Hooks/BRAMERO_AirTrafficControl_Hook.lua");
+            }
+            finally
+            {
+                File.Delete(hook);
+            }
         }
 
         [Fact]
