@@ -70,14 +70,13 @@ namespace ATC4DCS_Common
             try
             {
                 byte[] outputBytes = new byte[inputBytes.Length];
-                short maxSample = 0;
+                int maxSample = 0;
 
                 // Find the maximum sample value
                 for (int i = 0; i < inputBytes.Length; i += 2)
                 {
-                    // Math.Abs on short.MinValue throws OverflowException, which the catch turns
-                    // into an empty result.
-                    short sample = Math.Abs(BitConverter.ToInt16(inputBytes, i));
+                    // Taken as int, so short.MinValue has an absolute value (32768).
+                    int sample = Math.Abs((int)BitConverter.ToInt16(inputBytes, i));
                     if (sample > maxSample)
                     {
                         maxSample = sample;

@@ -86,8 +86,9 @@ namespace ATC4DCS_Common
 
         public void AddAudio(byte[] audioBytes)
         {
-            // Chunks are dropped once either stop has been requested.
-            if (_stopWhenDone || _gracefulStopRequested)
+            // Chunks are dropped once either stop has been requested or the feeder thread has ended
+            // (it nulls the queue on exit, also after an exception).
+            if (_stopWhenDone || _gracefulStopRequested || _stopped)
                 return;
 
             _byteQueue.Enqueue(audioBytes);

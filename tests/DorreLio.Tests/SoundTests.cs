@@ -91,6 +91,17 @@ namespace DorreLio.Tests
             }
         }
 
+        /// <summary>Job 15: AudioEffects.NormalizeAudio brings the peak to 89.1 % of full scale, a full-scale negative one too.</summary>
+        [Fact]
+        public void NormalizeAudio_ScalesThePeakTo89Percent()
+        {
+            byte[] audio = new short[] { 1000, -32768, 16384 }.SelectMany(BitConverter.GetBytes).ToArray();
+
+            byte[] normalized = new ATC4DCS_Common.AudioEffects(8000).NormalizeAudio(audio);
+
+            Assert.Equal(new short[] { 890, -29195, 14597 }, Enumerable.Range(0, 3).Select(i => BitConverter.ToInt16(normalized, i * 2)));
+        }
+
         [Fact]
         public void Profiles_BuildTheirRadioPanels_WithTheirCockpitNoiseAtTheMicrophoneRate()
         {
