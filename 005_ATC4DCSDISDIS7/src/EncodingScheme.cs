@@ -37,6 +37,10 @@ namespace ATC4DCS_DIS.DIS7
             {
                 this.isEncodingSpecification = true;
             }
+            else
+            {
+                this.isEncodingSpecification = false;
+            }
             this.EncodingType = (EncodingType)(ushort)(encodingRepresentation & 0x3FFF);
         }
     }
