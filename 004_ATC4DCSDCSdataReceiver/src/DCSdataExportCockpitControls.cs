@@ -45,7 +45,7 @@ namespace ATC4DCS_DCSdataReceiver
 		/// Entries are added to the existing dictionary, so a duplicate key or a second call on the
 		/// same instance throws and the method returns false.
 		/// </summary>
-		public virtual bool deserialize(byte[] bytes)
+		public override bool deserialize(byte[] bytes)
 		{
 			try
 			{

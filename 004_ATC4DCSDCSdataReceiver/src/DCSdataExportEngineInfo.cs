@@ -39,7 +39,7 @@ namespace ATC4DCS_DCSdataReceiver
 		/// The two values are read back in write order, left then right; swapping either side swaps
 		/// the engines.
 		/// </summary>
-		public virtual bool deserialize(byte[] bytes)
+		public override bool deserialize(byte[] bytes)
 		{
 			try
 			{

@@ -96,7 +96,7 @@ namespace ATC4DCS_DCSdataReceiver
 			}
 		}
 
-		public virtual bool deserialize(byte[] bytes)
+		public override bool deserialize(byte[] bytes)
 		{
 			try
 			{

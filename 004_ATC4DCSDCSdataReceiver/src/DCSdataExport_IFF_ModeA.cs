@@ -54,7 +54,7 @@ namespace ATC4DCS_DCSdataReceiver
 			return _memoryStream.ToArray();
 		}
 
-		public virtual bool deserialize(byte[] bytes)
+		public override bool deserialize(byte[] bytes)
 		{
 			try
 			{

@@ -35,12 +35,14 @@ namespace ATC4DCS_DCSdataReceiver
 			return _memoryStream.ToArray();
 		}
 
-		public virtual bool deserialize(byte[] bytes)
+		public override bool deserialize(byte[] bytes)
 		{
+			bool modeAread;
 			try
 			{
-				//read base class data from stream
-				base.deserialize(bytes);
+				//read base class data from stream; a code with a digit above seven fails there, but
+				//the altitude after it is still read and the failure returned
+				modeAread = base.deserialize(bytes);
 
 				//read values
 				Altitude = _reader.ReadInt32();
@@ -56,7 +58,7 @@ namespace ATC4DCS_DCSdataReceiver
 			{
 				return false;
 			}
-			return true;
+			return modeAread;
 		}
 	}
 }

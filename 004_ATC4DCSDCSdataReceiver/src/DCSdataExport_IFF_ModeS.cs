@@ -49,11 +49,13 @@ namespace ATC4DCS_DCSdataReceiver
         /// <summary>
         /// Fields are read in exactly the order serialize writes them, after the Mode C fields.
         /// </summary>
-        public virtual bool deserialize(byte[] bytes)
+        public override bool deserialize(byte[] bytes)
         {
+            bool modeCread;
             try
             {
-                base.deserialize(bytes);
+                // The Mode S fields are read even when the Mode C ones fail, and the failure returned
+                modeCread = base.deserialize(bytes);
 
                 playerID = _reader.ReadInt32();
 				Callsign = _reader.ReadString();
@@ -72,7 +74,7 @@ namespace ATC4DCS_DCSdataReceiver
             {
                 return false;
             }
-            return true;
+            return modeCread;
         }
     }
 }

@@ -126,8 +126,7 @@ namespace ATC4DCS_DCSdataReceiver
         }
 
         /// <summary>
-        /// The stored time is already UTC, and deserialize feeds this string back through the
-        /// MissionTimeUTC setter.
+        /// The stored time is already UTC, so deserialize reads it back without the map's offset.
         /// </summary>
         public override byte[] serialize()
         {
@@ -147,10 +146,10 @@ namespace ATC4DCS_DCSdataReceiver
         }
 
         /// <summary>
-        /// The setter logs parse errors instead of throwing, so a malformed time string still
-        /// returns true.
+        /// The time is read as the UTC time serialize wrote, not through the MissionTimeUTC setter,
+        /// which would apply the map's offset a second time; a malformed time string returns false.
         /// </summary>
-        public virtual bool deserialize(byte[] bytes)
+        public override bool deserialize(byte[] bytes)
         {
             try
             {
@@ -158,7 +157,9 @@ namespace ATC4DCS_DCSdataReceiver
                 base.deserialize(bytes);
 
                 //read value
-                this.MissionTimeUTC = _reader.ReadString();
+                string[] tokens = _reader.ReadString().Split(' ');
+                _dateTime = DateTime.ParseExact(string.Join(" ", tokens, 0, 6), "yyyy MM dd HH mm ss", System.Globalization.CultureInfo.InvariantCulture);
+                _map = tokens[6];
             }
             catch (Exception)
             {

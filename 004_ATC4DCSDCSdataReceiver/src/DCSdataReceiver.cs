@@ -121,6 +121,7 @@ namespace ATC4DCS_DCSdataReceiver
                 catch (Exception ex)
                 {
                     Logger.getInstance().Log(LogType.ERROR, "Could not load the DCSdataReceiver configuratoin: " + ex.Message);
+                    throw; // reported as the failure to start
                 }
 
                 
@@ -174,16 +175,18 @@ namespace ATC4DCS_DCSdataReceiver
         }
 
         /// <summary>
-        /// Close the accepted socket connection
+        /// Close the accepted socket connections
         /// </summary>
         private void CloseAllConnections()
         {
-
-            if (_socket != null)
+            lock (_clientsLock)
             {
-                Logger.getInstance().Log(LogType.DEBUG, "Disconnecting accepted connection");
-                _socket.Close();
-                _socket.Dispose();
+                foreach (var client in _clients.ToList())
+                {
+                    Logger.getInstance().Log(LogType.DEBUG, "Disconnecting accepted connection");
+                    client.Socket.Close();
+                    client.Socket.Dispose();
+                }
             }
 
             OnDCS_Disconnected(null);
@@ -212,9 +215,6 @@ namespace ATC4DCS_DCSdataReceiver
 
                 // Start receiving data asynchronously                
                 socket.BeginReceive(new byte[1], 0, 0, SocketFlags.None, new AsyncCallback(onDataReceived), client);
-
-                // Continue the accept operation for more connections
-                _listener.BeginAccept(new AsyncCallback(onNewConnection), null);
             }
             catch (SocketException)
             {
@@ -222,6 +222,12 @@ namespace ATC4DCS_DCSdataReceiver
             catch (Exception ex)
             {
                 Logger.getInstance().Log(LogType.ERROR, ex.ToString());
+            }
+            finally
+            {
+                // Continue the accept operation for more connections, also after one that failed
+                if (!_gracefullStopRequested)
+                    _listener.BeginAccept(new AsyncCallback(onNewConnection), null);
             }
         }
 
@@ -265,6 +271,7 @@ namespace ATC4DCS_DCSdataReceiver
             catch(Exception ex)
             {                
                 Logger.getInstance().Log(LogType.DEBUG, string.Format("Connection to DCS was lost.") );
+                DropClient((ClientConnection)ar.AsyncState);
             }
         }
 
@@ -330,9 +337,9 @@ namespace ATC4DCS_DCSdataReceiver
                 else
                     Logger.getInstance().Log(LogType.ERROR, string.Format("Error while processing bytes {0}", ex.Message));
 
-                if (ex is InvalidDataException)
+                if (ex is InvalidDataException || ex is SocketException)
                 {
-                    DropClient(client); // the stream framing is broken
+                    DropClient(client); // the stream framing is broken or the connection lost
                 }
             }
         }

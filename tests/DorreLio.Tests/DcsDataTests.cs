@@ -170,6 +170,65 @@ namespace DorreLio.Tests
                 interrogator.CloseConnection();
             }
         }
+
+        private int Clients => _app.Ui(() => RadioPanelTests.Field<System.Collections.ICollection>(_app.Get<DCSdataReceiver>("_receiver"), "_clients").Count);
+
+        [Fact]
+        public void ConnectionResetWhileAccepted_OthersStillAccepted_AndWindowCloseClosesThem()
+        {
+            // The UI thread held: the receiver waits in its connected event for the second
+            // connection, so the third resets before it is accepted.
+            TcpClient second = null!;
+            _app.Ui(() =>
+            {
+                second = Dcs.ConnectToReceiver();
+                TcpClient third = Dcs.ConnectToReceiver();
+                third.Client.LingerState = new LingerOption(true, 0);
+                third.Close(); // a reset
+                Thread.Sleep(300);
+            });
+            using TcpClient fourth = Dcs.ConnectToReceiver();
+            Assert.True(_app.WaitFor(() => Clients == 3), "connections accepted: " + Clients);
+
+            _app.Dispose();
+            foreach (TcpClient dcs in new[] { _dcs, second, fourth })
+            {
+                dcs.ReceiveTimeout = 5000;
+                Assert.Equal(0, dcs.GetStream().Read(new byte[1], 0, 1));
+            }
+        }
+    }
+
+    /// <summary>Job 7: DCS messages read back through the base type, as a handler holding a DCSdataExport reads them.</summary>
+    public class DcsMessageTests
+    {
+        private static T ReadBack<T>(T sent) where T : DCSdataExport, new()
+        {
+            DCSdataExport read = new T();
+            Assert.True(read.deserialize(sent.serialize()));
+            return (T)read;
+        }
+
+        [Fact]
+        public void Messages_ReadThroughTheBaseType_KeepTheirFields()
+        {
+            var cockpit = ReadBack(new DCSdataExportCockpitControls { CockpitData = { [539] = 1.0 } });
+            var engines = ReadBack(new DCSdataExportEngineInfo { RPMleftEngine = 80, RPMrightEngine = 81 });
+            var mission = ReadBack(new DCSdataExportMissionNameAndTheatre { MissionName = "Training", Theatre = "Caucasus" });
+            var weather = ReadBack(new DCSdataExportMissionWeather { Temperature = 15, CloudPreset = "Preset1", Visibility = 80000 });
+
+            Assert.Equal((1.0, 80.0, 81.0, "Training", "Caucasus", 15.0, "Preset1", 80000), (cockpit.CockpitData[539], engines.RPMleftEngine, engines.RPMrightEngine,
+                mission.MissionName, mission.Theatre, weather.Temperature, weather.CloudPreset, weather.Visibility));
+        }
+
+        [Fact]
+        public void TimeCoordination_ReadBack_KeepsTheUtcTime()
+        {
+            // 14:00 local time on the Caucasus map is 10:00 UTC.
+            var time = ReadBack(new DCSdataExport_TimeCoordination { MissionTimeUTC = "2016 6 21 14 0 0 Caucasus" });
+
+            Assert.Equal((new DateTime(2016, 6, 21, 10, 0, 0), "Caucasus"), (time.MissionTimeUTC_DateTime, time.Map));
+        }
     }
 
     /// <summary>Job 15: DCSmissionImporter on a .miz file.</summary>
