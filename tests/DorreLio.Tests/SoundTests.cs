@@ -115,9 +115,9 @@ namespace DorreLio.Tests
                     Assert.Equal(Enumerable.Range(1, radios).Select(n => "Radio " + n + ": "), app.Ui(() => panels.Select(p => p.RadioName.Substring(0, 9)).ToArray()));
                     Assert.All(panels, p => Assert.Equal(profile, p.DCSaircraftType));
                     // The 0.1 s noise resource at 8 kHz becomes 4410 samples at the microphone's 44.1 kHz,
-                    // for the panels and, but for the FA_18C, for the Test.
-                    Assert.InRange(((byte[])typeof(RadioControls).GetField("backgroundBuffer", App.Any)!.GetValue(null)!).Length, 44 + 8800, 44 + 8840);
-                    Assert.Equal(profile != "FA_18C", typeof(Main).GetField("backgroundBuffer", App.Any)!.GetValue(null) is byte[] { Length: > 8800 });
+                    // for the panels and, but for the FA_18C, for the Test, without the WAV header.
+                    Assert.InRange(((byte[])typeof(RadioControls).GetField("backgroundBuffer", App.Any)!.GetValue(null)!).Length, 8800, 8840);
+                    Assert.Equal(profile != "FA_18C", typeof(Main).GetField("backgroundBuffer", App.Any)!.GetValue(null) is byte[] { Length: >= 8800 and <= 8840 });
                 }
             }
         }
