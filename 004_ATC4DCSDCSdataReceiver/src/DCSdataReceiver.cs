@@ -326,9 +326,6 @@ namespace ATC4DCS_DCSdataReceiver
             }
             catch(Exception ex)
             {
-                if (ex.GetType() == typeof(SocketException))
-                    OnDCS_Disconnected(new EventArgs());
-
                 if (client.Socket != null)
                 {
                     if (client.Socket.RemoteEndPoint != null)
@@ -339,7 +336,7 @@ namespace ATC4DCS_DCSdataReceiver
 
                 if (ex is InvalidDataException || ex is SocketException)
                 {
-                    DropClient(client); // the stream framing is broken or the connection lost
+                    DropClient(client); // the stream framing is broken or the connection lost; reported there
                 }
             }
         }
