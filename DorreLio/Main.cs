@@ -1477,7 +1477,7 @@ namespace DorreLio
 
             // This matches the frequency the transponder Radio is created with. 1090000000 /
             // 1000000 gives 1090 in the MHz display used for rejected transmissions.
-            rt.Frequency = 1090000000;
+            rt.Frequency = ReservedRadioFrequencies.IFF_RESPONSE;
             SendTransponderMessage(rt);
 
             return rt;
@@ -1495,7 +1495,7 @@ namespace DorreLio
                 IPAddress ipAddress = IPAddress.Parse(tbIPAddress.Text);
                 int port = int.Parse(tbPort.Text);
 
-                _transponder = new Radio(1090000000, rt.Callsign, ipAddress, port, _configuration.DISenabled, 500);
+                _transponder = new Radio(ReservedRadioFrequencies.IFF_RESPONSE, rt.Callsign, ipAddress, port, _configuration.DISenabled, 500);
 
                 if (_transponder.Listen() == false)
                 {
@@ -2460,13 +2460,13 @@ namespace DorreLio
                 int mixedSample = (int)(foregroundSample * _configuration.InputGain) + backGroundSample;
                 // The sum is clamped to the 16-bit range before it is written back. For example,
                 // 30000 + 5000 = 35000 is stored as 32767.
-                if (mixedSample > 32767)
+                if (mixedSample > short.MaxValue)
                 {
-                    mixedSample = 32767;
+                    mixedSample = short.MaxValue;
                 }
-                if (mixedSample < -32768)
+                if (mixedSample < short.MinValue)
                 {
-                    mixedSample = -32768;
+                    mixedSample = short.MinValue;
                 }
 
                 byte[] mixedBytes = BitConverter.GetBytes((short)mixedSample);

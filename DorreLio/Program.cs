@@ -2,6 +2,7 @@ using ATC4DCS_Common;
 using ATC4DCS_DCSdataReceiver;
 using ATC4DCS_DIS;
 using ATC4DCS_Radio;
+using ATC4DCS_RadioTransmissions;
 
 namespace DorreLio
 {
@@ -34,7 +35,7 @@ namespace DorreLio
                 RadioProfiles profiles = new RadioProfiles();
                 // Without a saved file, the empty set from the line above is kept and every
                 // built-in profile below gets added.
-                if (File.Exists(RadioProfiles.DATA_DIRECTORY + "\\RadioProfiles.cfg"))
+                if (File.Exists(RadioProfiles.DATA_DIRECTORY + RadioProfiles.PROFILES_FILENAME))
                 {
                     Logger.getInstance().Log(LogType.INFORMATION, "Loading radio profiles...");
                     profiles = RadioProfiles.Load();
@@ -155,7 +156,7 @@ namespace DorreLio
             profile.RadioConfigurations.Add(vHF_CH_47Fbl1.RadioType, vHF_CH_47Fbl1);
 
             //intercom
-            vHF_CH_47Fbl1 = new RadioConfiguration() { RadioType = "Intercom", AudioBalance = 0f, TxPower = 10, Type = RadioType.Intercom, DuplexMode = DuplexMode.Intercom, Frequency = 2}; 
+            vHF_CH_47Fbl1 = new RadioConfiguration() { RadioType = "Intercom", AudioBalance = 0f, TxPower = 10, Type = RadioType.Intercom, DuplexMode = DuplexMode.Intercom, Frequency = ReservedRadioFrequencies.INTERCOM}; 
             profile.RadioConfigurations.Add(vHF_CH_47Fbl1.RadioType, vHF_CH_47Fbl1);
             
      
@@ -185,7 +186,7 @@ namespace DorreLio
 
             // Uses Type and DuplexMode INTERCOM and the same Frequency value, 2, as the CH-47Fbl1
             // intercom.
-            vHF_C_64d = new RadioConfiguration() { RadioType = "Intercom", AudioBalance = 0f, TxPower = 10, Type = RadioType.Intercom, DuplexMode = DuplexMode.Intercom, Frequency = 2, echo = true };
+            vHF_C_64d = new RadioConfiguration() { RadioType = "Intercom", AudioBalance = 0f, TxPower = 10, Type = RadioType.Intercom, DuplexMode = DuplexMode.Intercom, Frequency = ReservedRadioFrequencies.INTERCOM, echo = true };
             profile.RadioConfigurations.Add(vHF_C_64d.RadioType, vHF_C_64d);
 
             Logger.getInstance().Log(LogType.INFORMATION, "Created profile for " + profile.Name);

@@ -514,23 +514,23 @@ namespace DorreLio
                             // Leaving a value ends the matching mode. Moving from 0 to -1 ends VOX
                             // and then starts hot mic in the same pass.
                             var voxvalue = Math.Round(_controls.CockpitData[346], 1);
-                            if (!_vox && voxvalue == 0 && RadioNumber == 6)
+                            if (!_vox && voxvalue == _AH64_voxSetting && RadioNumber == 6)
                             {
                                 _vox = true;
                                 StartTransmission();
                             }
-                            else if (_vox && voxvalue != 0 && RadioNumber == 6)
+                            else if (_vox && voxvalue != _AH64_voxSetting && RadioNumber == 6)
                             {
                                 _vox = false;
                                 StopTransmission();
                             }
 
-                            if (!_hotMic && voxvalue == -1 && RadioNumber == 6)
+                            if (!_hotMic && voxvalue == _AH64_hotmicSetting && RadioNumber == 6)
                             {
                                 _hotMic = true;
                                 StartTransmission();
                             }
-                            else if (_hotMic && voxvalue != -1 && RadioNumber == 6)
+                            else if (_hotMic && voxvalue != _AH64_hotmicSetting && RadioNumber == 6)
                             {
                                 _hotMic = false;
                                 StopTransmission();
@@ -550,23 +550,23 @@ namespace DorreLio
 
                             _voxThreshold = 1 - (float)Math.Round(_controls.CockpitData[386], 1);
                             var voxvalue = Math.Round(_controls.CockpitData[387], 1);
-                            if (!_vox && voxvalue == 0 && RadioNumber == 6)
+                            if (!_vox && voxvalue == _AH64_voxSetting && RadioNumber == 6)
                             {
                                 _vox = true;
                                 StartTransmission();
                             }
-                            else if (_vox && voxvalue != 0 && RadioNumber == 6)
+                            else if (_vox && voxvalue != _AH64_voxSetting && RadioNumber == 6)
                             {
                                 _vox = false;
                                 StopTransmission();
                             }
 
-                            if (!_hotMic && voxvalue == -1 && RadioNumber == 6)
+                            if (!_hotMic && voxvalue == _AH64_hotmicSetting && RadioNumber == 6)
                             {
                                 _hotMic = true;
                                 StartTransmission();
                             }
-                            else if (_hotMic && voxvalue != -1 && RadioNumber == 6)
+                            else if (_hotMic && voxvalue != _AH64_hotmicSetting && RadioNumber == 6)
                             {
                                 _hotMic = false;
                                 StopTransmission();

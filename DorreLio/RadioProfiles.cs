@@ -58,7 +58,7 @@ namespace DorreLio
                 {
                     Logger.getInstance().Log(LogType.INFORMATION, "Could not load an existing radio profiles nor save a new configuration with default values");
                 }
-                Logger.getInstance().Log(LogType.INFORMATION, "Could not load " + RadioProfiles.DATA_DIRECTORY + "\\RadioProfiles.cfg. Created and loaded a new file with default values");
+                Logger.getInstance().Log(LogType.INFORMATION, "Could not load " + RadioProfiles.DATA_DIRECTORY + RadioProfiles.PROFILES_FILENAME + ". Created and loaded a new file with default values");
             }
             return profiles;
         }
