@@ -44,7 +44,7 @@ namespace DorreLio
             {
                 // Any failure, whether a missing file or malformed JSON, falls through to the
                 // defaults, which then overwrite the file.
-                ret = JsonSerializer.Deserialize<DorreLioConfiguration>(File.ReadAllText(DATA_DIRECTORY + CONFIG_FILENAME), (JsonSerializerOptions)null);
+                ret = JsonSerializer.Deserialize<DorreLioConfiguration>(File.ReadAllText(DATA_DIRECTORY + CONFIG_FILENAME));
             }
             catch (System.Exception)
             {

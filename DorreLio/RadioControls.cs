@@ -1162,7 +1162,7 @@ namespace DorreLio
                 backgroundSample = (short)(backgroundSample * BackgroundNoiseVolume);
 
 				// Add samples
-				int mixedSample = (int)((float)foregroundSample * _configuration.InputGain) + backgroundSample;
+				int mixedSample = (int)(foregroundSample * _configuration.InputGain) + backgroundSample;
                 // Clamp to 16 bit range to prevent overflow when adding
                 if (mixedSample > short.MaxValue)
                 {
@@ -1611,7 +1611,7 @@ namespace DorreLio
                 trans.TransmitterPdu.ModulationType = new ModulationType();
                 trans.TransmitterPdu.ModulationType.SpreadSpectrum = new byte[2];
                 trans.TransmitterPdu.ModulationType.MajorModulation = ModulationMajor.AmplitudeAngle; // default to Amplitude-ngle modulation like ARC-164 UHF (AM)
-                trans.TransmitterPdu.ModulationType.Detail = (UInt16)(2);
+                trans.TransmitterPdu.ModulationType.Detail = 2;
                 trans.TransmitterPdu.ModulationType.RadioSystem = RadioSystem.GenericRadioorSimpleIntercom;
 
                 trans.TransmitterPdu.padding1 = 0;
@@ -1664,7 +1664,7 @@ namespace DorreLio
                 trans.TransmitterPdu.AntennaPatternType = AntennaPatternType.Omnidirectional_ToroidalRadiationPattern_;
                 trans.TransmitterPdu.TransmitFrequencyBandwidth = 0;
                 trans.TransmitterPdu.ModulationType.MajorModulation = ModulationMajor.Other;//1=AM
-                trans.TransmitterPdu.ModulationType.Detail = (UInt16)(0);//0=default
+                trans.TransmitterPdu.ModulationType.Detail = 0;//0=default
                 trans.TransmitterPdu.ModulationType.RadioSystem = RadioSystem.GenericRadioorSimpleIntercom;
                 trans.TransmitterPdu.CryptoSystem = CryptoSystem.NoEncryptionDevice;//x01=1.KY-28(not supported 8-1000hex)
                 trans.TransmitterPdu.CryptoKey = new byte[2];
@@ -2032,7 +2032,7 @@ namespace DorreLio
                     if (_radio.IsTransmitting)
                         status = "Transmitting...";
 
-                    if ((float)_frequency == 0 && _radio.IsConnected)
+                    if (_frequency == 0 && _radio.IsConnected)
                     {
                         status = "Off";
                     }
