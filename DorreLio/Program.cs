@@ -105,14 +105,14 @@ namespace DorreLio
             // Frequencies are in hertz: 305 * 1_000_000 = 305,000,000. The product is an int
             // constant widened to ulong, so a factor above 2147 would overflow int and fail to
             // compile. Balances -1 and 1 are the two ends of the allowed range.
-            RadioConfiguration fM_VHF_FA_18C = new RadioConfiguration() { RadioType = "AN/ARC‑210 RT-1556 (VHF/UHF)", AudioBalance = -1f, TxPower = 10, Type = RadioType.SimpleRadio, DuplexMode = DuplexMode.FullDuplex, Frequency = 305 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.AmplitudeModulation };
+            RadioConfiguration comm1 = new RadioConfiguration() { RadioType = "AN/ARC‑210 RT-1556 (VHF/UHF)", AudioBalance = -1f, TxPower = 10, Type = RadioType.SimpleRadio, DuplexMode = DuplexMode.FullDuplex, Frequency = 305 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.AmplitudeModulation };
             // This RadioType differs from the one above only in its hyphen character, and that
             // difference is what keeps the two keys distinct.
-            RadioConfiguration aM_VHF_FA_18C = new RadioConfiguration() { RadioType = "AN/ARC-210 RT-1556 (VHF/UHF)", AudioBalance = 1f, TxPower = 10, Type = RadioType.SimpleRadio, DuplexMode = DuplexMode.FullDuplex, Frequency = 120 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.FrequencyModulation };
+            RadioConfiguration comm2 = new RadioConfiguration() { RadioType = "AN/ARC-210 RT-1556 (VHF/UHF)", AudioBalance = 1f, TxPower = 10, Type = RadioType.SimpleRadio, DuplexMode = DuplexMode.FullDuplex, Frequency = 120 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.FrequencyModulation };
             RadioProfile fa_18cProfile = new RadioProfile() { Name = "FA_18C" };
 
-            fa_18cProfile.RadioConfigurations.Add(fM_VHF_FA_18C.RadioType, fM_VHF_FA_18C);
-            fa_18cProfile.RadioConfigurations.Add(aM_VHF_FA_18C.RadioType, aM_VHF_FA_18C);
+            fa_18cProfile.RadioConfigurations.Add(comm1.RadioType, comm1);
+            fa_18cProfile.RadioConfigurations.Add(comm2.RadioType, comm2);
 
             Logger.getInstance().Log(LogType.INFORMATION, "Created profile for " + fa_18cProfile.Name);
 
@@ -124,8 +124,8 @@ namespace DorreLio
             // Marked custom, and so is its one radio. TxPower and ModulationDetail are not set, so
             // the defaults 50 and AM apply.
             RadioProfile profile = new RadioProfile() { Name = "Controller" , IsCustomProfile = true};
-            RadioConfiguration floor = new RadioConfiguration() { RadioType = "Simple Radio", AudioBalance = 0f, Callsign = "Example Tower", IsCustomRadio = true, Type = RadioType.SimpleRadio, DuplexMode = DuplexMode.FullDuplex, Frequency = 100 * 1_000_000 };
-            profile.RadioConfigurations.Add(floor.RadioType, floor);
+            RadioConfiguration radio = new RadioConfiguration() { RadioType = "Simple Radio", AudioBalance = 0f, Callsign = "Example Tower", IsCustomRadio = true, Type = RadioType.SimpleRadio, DuplexMode = DuplexMode.FullDuplex, Frequency = 100 * 1_000_000 };
+            profile.RadioConfigurations.Add(radio.RadioType, radio);
 
             Logger.getInstance().Log(LogType.INFORMATION, "Created profile for " + profile.Name);
 
@@ -135,29 +135,29 @@ namespace DorreLio
         private static RadioProfile createCH_47Fbl1_profile()
         {
             RadioProfile profile = new RadioProfile() { Name = "CH-47Fbl1" };
-            RadioConfiguration vHF_CH_47Fbl1 = new RadioConfiguration();
+            RadioConfiguration radio = new RadioConfiguration();
             
             // The variable is reused for each radio, but every assignment builds a new object, so
             // entries already added are not changed. RadioType is the key and must be unique
             // within the profile.
-            vHF_CH_47Fbl1 = new RadioConfiguration() { RadioType = "AN/ARC‑201D (SINCGARS) 1", AudioBalance = 0f, TxPower = 10, Type = RadioType.SimpleRadio, DuplexMode = DuplexMode.FullDuplex, Frequency = 30 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.FrequencyModulation };
-            profile.RadioConfigurations.Add(vHF_CH_47Fbl1.RadioType, vHF_CH_47Fbl1);
+            radio = new RadioConfiguration() { RadioType = "AN/ARC‑201D (SINCGARS) 1", AudioBalance = 0f, TxPower = 10, Type = RadioType.SimpleRadio, DuplexMode = DuplexMode.FullDuplex, Frequency = 30 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.FrequencyModulation };
+            profile.RadioConfigurations.Add(radio.RadioType, radio);
             
-            vHF_CH_47Fbl1 = new RadioConfiguration() { RadioType = "AN/ARC‑164 (UHF AM)", AudioBalance = 0f, TxPower = 10, Type = RadioType.SimpleRadio, DuplexMode = DuplexMode.FullDuplex, Frequency = 300 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.AmplitudeModulation };
-            profile.RadioConfigurations.Add(vHF_CH_47Fbl1.RadioType, vHF_CH_47Fbl1);
+            radio = new RadioConfiguration() { RadioType = "AN/ARC‑164 (UHF AM)", AudioBalance = 0f, TxPower = 10, Type = RadioType.SimpleRadio, DuplexMode = DuplexMode.FullDuplex, Frequency = 300 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.AmplitudeModulation };
+            profile.RadioConfigurations.Add(radio.RadioType, radio);
             
-            vHF_CH_47Fbl1 = new RadioConfiguration() { RadioType = "AN/ARC‑186 (VHF AM/FM)", AudioBalance = 0f, TxPower = 10, Type = RadioType.SimpleRadio, DuplexMode = DuplexMode.FullDuplex, Frequency = 120 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.AmplitudeModulation };
-            profile.RadioConfigurations.Add(vHF_CH_47Fbl1.RadioType, vHF_CH_47Fbl1);
+            radio = new RadioConfiguration() { RadioType = "AN/ARC‑186 (VHF AM/FM)", AudioBalance = 0f, TxPower = 10, Type = RadioType.SimpleRadio, DuplexMode = DuplexMode.FullDuplex, Frequency = 120 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.AmplitudeModulation };
+            profile.RadioConfigurations.Add(radio.RadioType, radio);
             
-            vHF_CH_47Fbl1 = new RadioConfiguration() { RadioType = "AN/ARC‑220 (HF)", AudioBalance = 0f, TxPower = 10, Type = RadioType.SimpleRadio, DuplexMode = DuplexMode.FullDuplex, Frequency = 31 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.AmplitudeModulation };
-            profile.RadioConfigurations.Add(vHF_CH_47Fbl1.RadioType, vHF_CH_47Fbl1);
+            radio = new RadioConfiguration() { RadioType = "AN/ARC‑220 (HF)", AudioBalance = 0f, TxPower = 10, Type = RadioType.SimpleRadio, DuplexMode = DuplexMode.FullDuplex, Frequency = 31 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.AmplitudeModulation };
+            profile.RadioConfigurations.Add(radio.RadioType, radio);
             
-            vHF_CH_47Fbl1 = new RadioConfiguration() { RadioType = "AN/ARC‑201D (SINCGARS) 2", AudioBalance = 0f, TxPower = 10, Type = RadioType.SimpleRadio, DuplexMode = DuplexMode.FullDuplex, Frequency = 32 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.FrequencyModulation };
-            profile.RadioConfigurations.Add(vHF_CH_47Fbl1.RadioType, vHF_CH_47Fbl1);
+            radio = new RadioConfiguration() { RadioType = "AN/ARC‑201D (SINCGARS) 2", AudioBalance = 0f, TxPower = 10, Type = RadioType.SimpleRadio, DuplexMode = DuplexMode.FullDuplex, Frequency = 32 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.FrequencyModulation };
+            profile.RadioConfigurations.Add(radio.RadioType, radio);
 
             //intercom
-            vHF_CH_47Fbl1 = new RadioConfiguration() { RadioType = "Intercom", AudioBalance = 0f, TxPower = 10, Type = RadioType.Intercom, DuplexMode = DuplexMode.Intercom, Frequency = ReservedRadioFrequencies.INTERCOM}; 
-            profile.RadioConfigurations.Add(vHF_CH_47Fbl1.RadioType, vHF_CH_47Fbl1);
+            radio = new RadioConfiguration() { RadioType = "Intercom", AudioBalance = 0f, TxPower = 10, Type = RadioType.Intercom, DuplexMode = DuplexMode.Intercom, Frequency = ReservedRadioFrequencies.INTERCOM}; 
+            profile.RadioConfigurations.Add(radio.RadioType, radio);
             
      
             Logger.getInstance().Log(LogType.INFORMATION, "Created profile for " + profile.Name);
@@ -169,25 +169,25 @@ namespace DorreLio
         {
             RadioProfile profile = new RadioProfile() { Name = "AH-64D_BLK_II" };
             // Only this profile sets echo, and it sets it on every radio, including the intercom.
-            RadioConfiguration vHF_C_64d = new RadioConfiguration() { RadioType = "AN/ARC‑186 (VHF AM)", AudioBalance = 0f, TxPower = 10, Type = RadioType.SimpleRadio, DuplexMode = DuplexMode.FullDuplex, Frequency = 300 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.AmplitudeModulation , echo = true};
-            profile.RadioConfigurations.Add(vHF_C_64d.RadioType, vHF_C_64d);
+            RadioConfiguration radio = new RadioConfiguration() { RadioType = "AN/ARC‑186 (VHF AM)", AudioBalance = 0f, TxPower = 10, Type = RadioType.SimpleRadio, DuplexMode = DuplexMode.FullDuplex, Frequency = 300 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.AmplitudeModulation , echo = true};
+            profile.RadioConfigurations.Add(radio.RadioType, radio);
             
-            vHF_C_64d = new RadioConfiguration() { RadioType = "AN/ARC‑164 (UHF AM)", AudioBalance = 0f, TxPower = 10, Type = RadioType.SimpleRadio, DuplexMode = DuplexMode.FullDuplex, Frequency = 120 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.AmplitudeModulation, echo = true };
-            profile.RadioConfigurations.Add(vHF_C_64d.RadioType, vHF_C_64d);
+            radio = new RadioConfiguration() { RadioType = "AN/ARC‑164 (UHF AM)", AudioBalance = 0f, TxPower = 10, Type = RadioType.SimpleRadio, DuplexMode = DuplexMode.FullDuplex, Frequency = 120 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.AmplitudeModulation, echo = true };
+            profile.RadioConfigurations.Add(radio.RadioType, radio);
             
-            vHF_C_64d = new RadioConfiguration() { RadioType = "AN/ARC‑201D (SINCGARS) 1", AudioBalance = 0f, TxPower = 10, Type = RadioType.SimpleRadio, DuplexMode = DuplexMode.FullDuplex, Frequency = 30 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.FrequencyModulation , echo = true };
-            profile.RadioConfigurations.Add(vHF_C_64d.RadioType, vHF_C_64d);
+            radio = new RadioConfiguration() { RadioType = "AN/ARC‑201D (SINCGARS) 1", AudioBalance = 0f, TxPower = 10, Type = RadioType.SimpleRadio, DuplexMode = DuplexMode.FullDuplex, Frequency = 30 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.FrequencyModulation , echo = true };
+            profile.RadioConfigurations.Add(radio.RadioType, radio);
 
-            vHF_C_64d = new RadioConfiguration() { RadioType = "AN/ARC‑201D (SINCGARS) 2", AudioBalance = 0f, TxPower = 10, Type = RadioType.SimpleRadio, DuplexMode = DuplexMode.FullDuplex, Frequency = 31 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.FrequencyModulation, echo = true };
-            profile.RadioConfigurations.Add(vHF_C_64d.RadioType, vHF_C_64d);
+            radio = new RadioConfiguration() { RadioType = "AN/ARC‑201D (SINCGARS) 2", AudioBalance = 0f, TxPower = 10, Type = RadioType.SimpleRadio, DuplexMode = DuplexMode.FullDuplex, Frequency = 31 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.FrequencyModulation, echo = true };
+            profile.RadioConfigurations.Add(radio.RadioType, radio);
 
-            vHF_C_64d = new RadioConfiguration() { RadioType = "AN/ARC‑220 (HF)", AudioBalance = 0f, TxPower = 10, Type = RadioType.SimpleRadio, DuplexMode = DuplexMode.FullDuplex, Frequency = 32 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.AmplitudeModulation, echo = true };
-            profile.RadioConfigurations.Add(vHF_C_64d.RadioType, vHF_C_64d);
+            radio = new RadioConfiguration() { RadioType = "AN/ARC‑220 (HF)", AudioBalance = 0f, TxPower = 10, Type = RadioType.SimpleRadio, DuplexMode = DuplexMode.FullDuplex, Frequency = 32 * 1_000_000, ModulationDetail = DIS7.ModulationDetail.AmplitudeModulation, echo = true };
+            profile.RadioConfigurations.Add(radio.RadioType, radio);
 
             // Uses Type and DuplexMode INTERCOM and the same Frequency value, 2, as the CH-47Fbl1
             // intercom.
-            vHF_C_64d = new RadioConfiguration() { RadioType = "Intercom", AudioBalance = 0f, TxPower = 10, Type = RadioType.Intercom, DuplexMode = DuplexMode.Intercom, Frequency = ReservedRadioFrequencies.INTERCOM, echo = true };
-            profile.RadioConfigurations.Add(vHF_C_64d.RadioType, vHF_C_64d);
+            radio = new RadioConfiguration() { RadioType = "Intercom", AudioBalance = 0f, TxPower = 10, Type = RadioType.Intercom, DuplexMode = DuplexMode.Intercom, Frequency = ReservedRadioFrequencies.INTERCOM, echo = true };
+            profile.RadioConfigurations.Add(radio.RadioType, radio);
 
             Logger.getInstance().Log(LogType.INFORMATION, "Created profile for " + profile.Name);
 
