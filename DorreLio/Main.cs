@@ -1078,14 +1078,14 @@ namespace DorreLio
                         _DCSradioSettings = null!;
                         break;
                     case DCSexportDataType.TextMessage:
-                        DCSdataExportTextMessage dcsTest = new(); 
-                        dcsTest.deserialize(e.Data.Payload);
-                        Logger.getInstance().Log(LogType.ALWAYS, "Text message received: " + dcsTest.Message);
+                        DCSdataExportTextMessage textMessage = new(); 
+                        textMessage.deserialize(e.Data.Payload);
+                        Logger.getInstance().Log(LogType.ALWAYS, "Text message received: " + textMessage.Message);
                         break;
                     case DCSexportDataType.IFF_MODE_A:
                         DCSdataExport_IFF_ModeA modeA = new();
                         modeA.deserialize(e.Data.Payload);
-                        HandlDCS_IFF_MODE_A(modeA);
+                        HandleDCS_IFF_MODE_A(modeA);
                         break;
                     case DCSexportDataType.IFF_MODE_C:
                         DCSdataExport_IFF_ModeC modeC = new();
@@ -1095,7 +1095,7 @@ namespace DorreLio
                     case DCSexportDataType.IFF_MODE_S:
                         DCSdataExport_IFF_ModeS modeS = new();
                         modeS.deserialize(e.Data.Payload);
-                        HandleDCS_IIF_MODE_S(modeS);
+                        HandleDCS_IFF_MODE_S(modeS);
                         break;
                     case DCSexportDataType.COCKPIT_CONTROLS:
                         // Every radio control shares the same cockpit controls object. The
@@ -1225,7 +1225,7 @@ namespace DorreLio
             }
         }
 
-        private void HandlDCS_IFF_MODE_A(DCSdataExport_IFF_ModeA modeA)
+        private void HandleDCS_IFF_MODE_A(DCSdataExport_IFF_ModeA modeA)
         {
             RadioTransmission_IFF_ModeA rtModeA = new RadioTransmission_IFF_ModeA();
             rtModeA.Identification = modeA.Identification;
@@ -1240,7 +1240,7 @@ namespace DorreLio
             _lastReceivedRx = rtModeC;
         }
 
-        private void HandleDCS_IIF_MODE_S(DCSdataExport_IFF_ModeS modeS)
+        private void HandleDCS_IFF_MODE_S(DCSdataExport_IFF_ModeS modeS)
         {
             // The profile is switched first. Changing cbProfile.Text can rebuild flpRadios, and
             // the loop at the end must set callsign and antenna position on the controls of the
@@ -1700,8 +1700,8 @@ namespace DorreLio
                 return -1;
             }
 
-            int inputDevice = WaveInEvent.DeviceCount;
-            for (int device = 0; device < inputDevice; device++)
+            int deviceCount = WaveInEvent.DeviceCount;
+            for (int device = 0; device < deviceCount; device++)
             {
                 WaveInCapabilities deviceInfo = WaveInEvent.GetCapabilities(device);
                 if (selectedMicrophone.Equals(deviceInfo.ProductName))
@@ -1895,7 +1895,7 @@ namespace DorreLio
                     return;
                 }
 
-                DialogResult d = MessageBox.Show("Are your sure to delete profile '" + cbProfile.Text + "'", "Question", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                DialogResult answer = MessageBox.Show("Are your sure to delete profile '" + cbProfile.Text + "'", "Question", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
 
                 // Radios are disconnected before the answer is checked. Answering No also leaves
                 // them disconnected.
@@ -1905,7 +1905,7 @@ namespace DorreLio
                     DisconnectRadios();
                 }
 
-                if (d == DialogResult.Yes)
+                if (answer == DialogResult.Yes)
                 {
                     _profiles.Remove(cbProfile.Text);
                     // Removing the selected item raises SelectedIndexChanged while the item is
@@ -1937,12 +1937,12 @@ namespace DorreLio
                     RadioProfile rp = new RadioProfile();
                     rp.Name = npf.ProfileName;
                     rp.IsCustomProfile = true;
-                    RadioConfiguration sc = new RadioConfiguration();
-                    sc.RadioType = "Generic";
-                    sc.IsCustomRadio = true;
+                    RadioConfiguration radioConfiguration = new RadioConfiguration();
+                    radioConfiguration.RadioType = "Generic";
+                    radioConfiguration.IsCustomRadio = true;
                     // The first radio gets key "0". New profiles are kept in memory and written by
                     // SaveRadioConfiguration when the window closes.
-                    rp.RadioConfigurations.Add(rp.RadioConfigurations.Count.ToString(), sc);
+                    rp.RadioConfigurations.Add(rp.RadioConfigurations.Count.ToString(), radioConfiguration);
                     _profiles.Add(rp.Name, rp);
                     // Items.Add returns the position in the sorted combo, which is the index to
                     // select.
