@@ -227,22 +227,22 @@ namespace DorreLio
             }
 
             int sampleRate;
-            byte[] b;
+            byte[] noiseBuffer;
             if (voice.SignalPDU == null)
             {
 			    sampleRate = (int)voice.SampleRate;
-                b = new byte[voice.VoiceData.Length * 2];
+                noiseBuffer = new byte[voice.VoiceData.Length * 2];
             }
 			else
             {
                 sampleRate = (int)voice.SignalPDU.SampleRate;
                 // DataLength counts bits: 1280 bits is 160 bytes, giving a 320-byte noise buffer.
                 // Both branches size noise at twice the payload byte count.
-                b = new byte[voice.SignalPDU.DataLength / 8 * 2];
+                noiseBuffer = new byte[voice.SignalPDU.DataLength / 8 * 2];
             }
             // Noise is queued for every packet that passes the receive gate, before the voice.
-            AddNoise(b);
-            this._noiseAudioFeeder.AddAudio(b);
+            AddNoise(noiseBuffer);
+            this._noiseAudioFeeder.AddAudio(noiseBuffer);
 
 			// When the incoming rate differs from the voice buffer's, the voice chain is rebuilt
 			// at that rate behind a resampler to _targetSampleRate, so the mixer format never
@@ -296,19 +296,19 @@ namespace DorreLio
                     break;
 
 				case EncodingType.SIXTEEN_bitLinearPCM2sComplement_BigEndian:
-                    byte[] d;
+                    byte[] bigEndianData;
                     if (voice.SignalPDU == null)
-                        d = voice.VoiceData;
+                        bigEndianData = voice.VoiceData;
                     else
-                        d = voice.SignalPDU.Data;
+                        bigEndianData = voice.SignalPDU.Data;
 
-                    var temp = new byte[d.Length];
-					for (int i = 0; i + 1 < d.Length; i+=2)
+                    var littleEndianData = new byte[bigEndianData.Length];
+					for (int i = 0; i + 1 < bigEndianData.Length; i+=2)
 					{
-						temp[i + 0] = d[i + 1];
-						temp[i + 1] = d[i + 0];
+						littleEndianData[i + 0] = bigEndianData[i + 1];
+						littleEndianData[i + 1] = bigEndianData[i + 0];
 					}
-                    this._audioFeeder.AddAudio(temp);
+                    this._audioFeeder.AddAudio(littleEndianData);
                     break;
                 default:
                     if (voice.SignalPDU == null)
@@ -358,9 +358,9 @@ namespace DorreLio
             byte[] audio = new byte[voiceData.Length * 2];
             for (int i = 0; i < voiceData.Length; i++)
             {
-                var data = MuLawDecoder.MuLawToLinearSample(voiceData[i]);
-                audio[i * 2] = (byte)(data & 0xFF);
-                audio[i * 2 + 1] = (byte)(data >> 8);
+                var sample = MuLawDecoder.MuLawToLinearSample(voiceData[i]);
+                audio[i * 2] = (byte)(sample & 0xFF);
+                audio[i * 2 + 1] = (byte)(sample >> 8);
             }
             return audio;
         }
