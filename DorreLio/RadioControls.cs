@@ -2074,19 +2074,19 @@ namespace DorreLio
         /// </summary>
         private EncodingScheme getDISencoding(WaveFormatEncoding encoding, WaveFormat format)
         {
-            EncodingScheme dis = new EncodingScheme();
+            EncodingScheme encodingScheme = new EncodingScheme();
 
             if (encoding == WaveFormatEncoding.Pcm)
             {
-                dis.isEncodingSpecification = true;
+                encodingScheme.isEncodingSpecification = true;
 
                 switch (format.BitsPerSample)
                 {
                     case 8:
-                        dis.EncodingType = EncodingType.EIGHT_bitLinearPCM;
+                        encodingScheme.EncodingType = EncodingType.EIGHT_bitLinearPCM;
                         break;
                     case 16:
-                        dis.EncodingType = EncodingType.SIXTEEN_bitLinearPCM2sComplement_LittleEndian;
+                        encodingScheme.EncodingType = EncodingType.SIXTEEN_bitLinearPCM2sComplement_LittleEndian;
                         break;
                     default:
                         Logger logger = Logger.getInstance();
@@ -2100,9 +2100,9 @@ namespace DorreLio
                 logger.Log(LogType.ERROR, "Cannot convert from audio encoding " + encoding.ToString() + " to a DIS EncodingScheme because the encoding is not supported in DIS7. Selecting a default value");
             }
 
-            dis.EncodingClass = EncodingClass.Encodedaudio;
+            encodingScheme.EncodingClass = EncodingClass.Encodedaudio;
 
-            return dis;
+            return encodingScheme;
         }
 
         private double ValidateLatLongInput(string input)
