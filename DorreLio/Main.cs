@@ -28,7 +28,7 @@ namespace DorreLio
 
         // Background noise
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public float BackgroundNoiseVolume { get; set; } = 0.05f;
+        public float BackgroundNoiseVolume { get; set; } = DEFAULT_BACKGROUND_NOISE_VOLUME;
         private const float DEFAULT_BACKGROUND_NOISE_VOLUME = 0.05f;
         /// <summary>
         /// This holds the whole converted noise resource as bytes. It is null when the current
