@@ -30,7 +30,7 @@ namespace ATC4DCS_Common
             for (int i = 0; i < bytesRecorded; i += 2)
             {
                 short sampleValue = BitConverter.ToInt16(buffer, i);
-                float sample = (float)sampleValue / 32768f;
+                float sample = sampleValue / 32768f;
 
                 // High-pass runs first, then low-pass; soft clipping and tanh act on the
                 // band-limited signal.
@@ -55,7 +55,7 @@ namespace ATC4DCS_Common
                 sample = (float)Math.Tanh(sample * 2.5f);
 
                 // Convert back to short and then to bytes
-                sampleValue = (short)(sample * 32767);
+                sampleValue = (short)(sample * short.MaxValue);
                 buffer[i] = (byte)(sampleValue & 0xFF);
                 buffer[i + 1] = (byte)((sampleValue >> 8) & 0xFF);
             }
