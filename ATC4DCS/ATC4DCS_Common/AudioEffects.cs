@@ -13,7 +13,7 @@ namespace ATC4DCS_Common
         private BiQuadFilter _filterHigh; // low pass instead of high pass
 
         /// <summary>
-        /// Together the two filters keep roughly the 300 Hz to 3000 kHz speech band, which gives
+        /// Together the two filters keep roughly the 300 Hz to 3000 Hz speech band, which gives
         /// the narrow radio sound.
         /// </summary>
         public AudioEffects(int sampleRate)
