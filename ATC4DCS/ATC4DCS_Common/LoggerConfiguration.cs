@@ -92,7 +92,7 @@ namespace ATC4DCS_Common
                     Logger.getInstance().Log(LogType.WARNING, "Could not load an existing configuration nor save a new configuration with default values");
                 }
                 // Logged even when saving the defaults failed, right after the warning above.
-                Logger.getInstance().Log(LogType.WARNING, "Could not load " + DATA_DIRECTORY + @"\LoggerConfiguration.cfg. Created and loaded a new file with default values");
+                Logger.getInstance().Log(LogType.WARNING, "Could not load " + DATA_DIRECTORY + CONFIG_FILENAME + ". Created and loaded a new file with default values");
             }
             return result;
         }
