@@ -21,18 +21,18 @@ namespace ATC4DCS_DIS.DIS7
             // For example, class 1 with type 3 packs to 0x4003 and is sent as 0x40 0x03. The type
             // is masked to 14 bits, and the final 16-bit cast drops any class bits above 2.
             var representation = (UInt16)(((UInt16)EncodingClass << 14) | ((UInt16)EncodingType & 0x3FFF));
-            byte[] represTemp = new byte[2];
-            represTemp[0] = (byte)(representation >> 8);
-            represTemp[1] = (byte)(representation & 0xFF);
-            writer.Write(represTemp);
+            byte[] representationBytes = new byte[2];
+            representationBytes[0] = (byte)(representation >> 8);
+            representationBytes[1] = (byte)(representation & 0xFF);
+            writer.Write(representationBytes);
         }
 
         public void Deserialize(DISstreamReader reader)
         {
             // Assembles the two bytes by hand in big-endian order, mirroring Serialize.
-            byte[] _encodingBuffer = reader.ReadBytes(2);
-            ushort encodingRepresentation = (ushort)((_encodingBuffer[0] << 8) | _encodingBuffer[1]);
-            EncodingClass = (EncodingClass)(ushort)(((encodingRepresentation >> 14) & 0x0003));
+            byte[] encodingBytes = reader.ReadBytes(2);
+            ushort encodingRepresentation = (ushort)((encodingBytes[0] << 8) | encodingBytes[1]);
+            EncodingClass = (EncodingClass)((encodingRepresentation >> 14) & 0x0003);
             if (EncodingClass.Equals(EncodingClass.Encodedaudio))
             {
                 this.isEncodingSpecification = true;
@@ -41,7 +41,7 @@ namespace ATC4DCS_DIS.DIS7
             {
                 this.isEncodingSpecification = false;
             }
-            this.EncodingType = (EncodingType)(ushort)(encodingRepresentation & 0x3FFF);
+            this.EncodingType = (EncodingType)(encodingRepresentation & 0x3FFF);
         }
     }
 }
