@@ -34,8 +34,8 @@ namespace ATC4DCS_DIS.DIS7
 
         private byte serializeBits()
         {
-            byte input = 0;
-            PrintByteBits(input);
+            byte statusBits = 0;
+            PrintByteBits(statusBits);
             //xxxx xxx1
             if (PDUType.Equals(PDUType.TransmitterPDU) || PDUType.Equals(PDUType.SignalPDU) || PDUType.Equals(PDUType.ReceiverPDU))
             {
@@ -44,28 +44,28 @@ namespace ATC4DCS_DIS.DIS7
                 // extension and bits 4–5 the attached indicator. Values must fit their width (0–1,
                 // 0–3, 0–1, 0–3), because nothing masks them here and a larger value spills into
                 // neighbouring bits. Example: 1, 2, 0, 1 gives 1|4|0|16 = 0x15.
-                input |= (byte)TransferredEntityIndicator;
-                PrintByteBits(input);
+                statusBits |= (byte)TransferredEntityIndicator;
+                PrintByteBits(statusBits);
                 //xxxx xx1x
-                input |= (byte)((byte)LVCIndicator << 1);
-                PrintByteBits(input);
+                statusBits |= (byte)((byte)LVCIndicator << 1);
+                PrintByteBits(statusBits);
                 //xxxx 1xxx
-                input |= (byte)((byte)CoupledExtensionIndicator << 3);
-                PrintByteBits(input);
+                statusBits |= (byte)((byte)CoupledExtensionIndicator << 3);
+                PrintByteBits(statusBits);
                 //xx11 xxxx
-                input |= (byte)((byte)RadioAttachedIndicator << 4);
-                PrintByteBits(input);
+                statusBits |= (byte)((byte)RadioAttachedIndicator << 4);
+                PrintByteBits(statusBits);
             }
             else if (PDUType.Equals(PDUType.IntercomSignalPDU) || PDUType.Equals(PDUType.IntercomControlPDU))
             {
                 // Intercom types use the same positions, with the intercom attachment indicator in
                 // bits 4–5 in place of the radio one.
-                input |= (byte)TransferredEntityIndicator;
-                input |= (byte)((byte)LVCIndicator << 1);
-                input |= (byte)((byte)CoupledExtensionIndicator << 3);
-                input |= (byte)((byte)IntercomAttachmentIndicator << 4);
+                statusBits |= (byte)TransferredEntityIndicator;
+                statusBits |= (byte)((byte)LVCIndicator << 1);
+                statusBits |= (byte)((byte)CoupledExtensionIndicator << 3);
+                statusBits |= (byte)((byte)IntercomAttachmentIndicator << 4);
             }
-            return input;
+            return statusBits;
         }
 
             /// <summary>
