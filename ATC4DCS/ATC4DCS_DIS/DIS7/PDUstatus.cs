@@ -79,17 +79,17 @@ namespace ATC4DCS_DIS.DIS7
                 // keeps its previous value.
                 if (PDUType.Equals(PDUType.TransmitterPDU) || PDUType.Equals(PDUType.SignalPDU) || PDUType.Equals(PDUType.ReceiverPDU))
                 {
-                    this.TransferredEntityIndicator = (TransferredEntityIndicator)(byte)((1 & input));
-                    this.LVCIndicator = (LVCIndicator)(byte)((6 & input) >> 1);
-                    this.CoupledExtensionIndicator = (CoupledExtensionIndicator)(byte)((8 & input) >> 3);
-                    this.RadioAttachedIndicator = (RadioAttachedIndicator)(byte)((48 & input) >> 4);
+                    this.TransferredEntityIndicator = (TransferredEntityIndicator)(1 & input);
+                    this.LVCIndicator = (LVCIndicator)((6 & input) >> 1);
+                    this.CoupledExtensionIndicator = (CoupledExtensionIndicator)((8 & input) >> 3);
+                    this.RadioAttachedIndicator = (RadioAttachedIndicator)((48 & input) >> 4);
                 }
                 else if (PDUType.Equals(PDUType.IntercomSignalPDU) || PDUType.Equals(PDUType.IntercomControlPDU))
                 {
-                    this.TransferredEntityIndicator = (TransferredEntityIndicator)(byte)((1 & input));
-                    this.LVCIndicator = (LVCIndicator)(byte)((6 & input) >> 1);
-                    this.CoupledExtensionIndicator = (CoupledExtensionIndicator)(byte)((8 & input) >> 3);
-                    this.IntercomAttachmentIndicator = (IntercomAttachmentIndicator)(byte)((48 & input) >> 4);
+                    this.TransferredEntityIndicator = (TransferredEntityIndicator)(1 & input);
+                    this.LVCIndicator = (LVCIndicator)((6 & input) >> 1);
+                    this.CoupledExtensionIndicator = (CoupledExtensionIndicator)((8 & input) >> 3);
+                    this.IntercomAttachmentIndicator = (IntercomAttachmentIndicator)((48 & input) >> 4);
                 }
             }
 
