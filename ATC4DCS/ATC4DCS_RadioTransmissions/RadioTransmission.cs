@@ -66,8 +66,7 @@ public class RadioTransmission
         _memoryStream = new MemoryStream();
         _writer = new BinaryWriter(_memoryStream);
 
-        int i = (int)_type;
-        _writer.Write(i);
+        _writer.Write((int)_type);
         _writer.Write(_version);
         _writer.Write(_callsign);
         _writer.Write(Frequency);
