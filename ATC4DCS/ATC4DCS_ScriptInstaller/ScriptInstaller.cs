@@ -96,7 +96,7 @@ namespace ATC4DCS_ScriptInstaller
                 {
                     //File exists, we have anything already, so only add if not existing without clearing all others
                     System.IO.StreamReader sr = new System.IO.StreamReader(expectedDCSpath + filename);
-                    string s = sr.ReadToEnd().ToString();
+                    string s = sr.ReadToEnd();
                     sr.Close();
                     
                     // The loader line is appended only if the exact string is missing, so repeated
