@@ -25,7 +25,7 @@ namespace ATC4DCS_Radio
         private ATC4DCS_DIS.DIS7.Country _country;
         private float _power = 5;
 
-        private System.Threading.Thread _radioFeeder;
+        private System.Threading.Thread _feederThread;
         private bool _gracefulStopRequested = false;
         private bool _stopWhenDone;
         private Radio _radio;
@@ -63,9 +63,8 @@ namespace ATC4DCS_Radio
             _byteQueue = new ConcurrentQueue<byte[]>();
 
             // Start thread that feeds the audio
-            ThreadStart childref = new ThreadStart(FeedAudio);
-            _radioFeeder = new System.Threading.Thread(childref);
-            _radioFeeder.Start();
+            _feederThread = new System.Threading.Thread(FeedAudio);
+            _feederThread.Start();
         }
 
         public void AddAudio(byte[] audioBytes)
@@ -200,7 +199,7 @@ namespace ATC4DCS_Radio
                 System.Threading.Thread.Sleep(1);
             }
             // Stop and CancelCurrent use ?. because the queue is nulled here.
-            _radioFeeder = null;
+            _feederThread = null;
             _byteQueue = null;
             _isTransmitting = false;
         }
