@@ -213,14 +213,14 @@ namespace ATC4DCS_Radio
                 {
                     // Largest whole-sample byte count up to 1492. For 16-bit and 8-bit samples
                     // both, this is 1492.
-                    int divisor = 1492 - (1492 % (_bitsPerSample / 8)); // Making 16-bit value possible
+                    int maxChunkSize = 1492 - (1492 % (_bitsPerSample / 8)); // Making 16-bit value possible
                     int index = 0;
                     while (index < audioBytes.Length)
                     {
                         int remainingBytes = audioBytes.Length - index;
                         // Trims each slice to whole samples. A trailing partial sample is never
                         // sent. For example, 3001 bytes at 16-bit gives 1492, 1492 and then 16.
-                        int sendLength = Math.Min(divisor, (remainingBytes - (remainingBytes % (_bitsPerSample / 8))));
+                        int sendLength = Math.Min(maxChunkSize, (remainingBytes - (remainingBytes % (_bitsPerSample / 8))));
                         byte[] slicedBytes = new byte[sendLength];
                         Array.Copy(audioBytes, index, slicedBytes, 0, sendLength);
                         voiceData.Frequency = _radio.Frequency;
@@ -265,8 +265,8 @@ namespace ATC4DCS_Radio
                         // With 1492 bytes at 16-bit and a sample rate of 8000, the audio lasts
                         // 93.25 ms. At 80% that is 74 ms, less the time TransmitMessage took.
                         System.Threading.Thread.Sleep(Math.Max(0, (int)((((slicedBytes.Length * 8.0F) / _bitsPerSample / _sampleRate) * 1000.0F) * slowdownFactor) - (int)difference.TotalMilliseconds)); // To wait so we don't send too much data at once
-                        // Advances by the full divisor, not by sendLength.
-                        index = index + divisor;
+                        // Advances by the full maxChunkSize, not by sendLength.
+                        index = index + maxChunkSize;
                     }
                 }
                 else // All in one packet
