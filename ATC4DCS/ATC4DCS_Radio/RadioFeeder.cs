@@ -170,7 +170,7 @@ namespace ATC4DCS_Radio
                         BeginTransmission.TransmitterPdu.AntennaLocation.z = z;
                         BeginTransmission.TransmitterPdu.Frequency = _radio.Frequency;
                         BeginTransmission.Frequency = _radio.Frequency;
-                        BeginTransmission.TransmitterPdu.Power = (float)_power;
+                        BeginTransmission.TransmitterPdu.Power = _power;
                         _radio.TransmitMessage(BeginTransmission);
                     }
 
