@@ -78,7 +78,7 @@ namespace ATC4DCS_DCSdataReceiver
                     Logger.getInstance().Log(LogType.WARNING, "Could not load an existing configuration nor save a new configuration with default values");
                 }
 
-                Logger.getInstance().Log(LogType.WARNING, "Could not load " + DATA_DIRECTORY + "\\DCSdataReceiverConfiguration.cfg. Created and loaded a new file with default values");
+                Logger.getInstance().Log(LogType.WARNING, "Could not load " + DATA_DIRECTORY + CONFIG_FILENAME + ". Created and loaded a new file with default values");
             }
 
             return configuration;
